@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace Arabic.Control
+{
+    public class ArabicShape
+    {
+        const int N_DISTINCT_CHARACTERS = 36;
+        string str;
+        string Pstr;
+        char[,] a;
+        char[] theSet1;
+        char[] theSet2;
+        
+        public ArabicShape()
+        {
+            theSet1 = new char[] { 'ج', 'ح', 'خ', 'ه', 'ع', 'غ', 'ف', 'ق', 'ث', 'ص', 'ض', 'ط', 'ك', 'م', 'ن', 'ت', 'ل', 'ب', 'ي', 'س', 'ش', 'ظ' };
+            theSet2 = new char[] { 'ا', 'أ', 'إ', 'آ', 'د', 'ذ', 'ر', 'ز', 'و', 'ؤ', 'ة', 'ى', 'ء', 'ژ' };
+            a = new char[,] { { 'ذ', 'ﺬ', 'ﺫ', 'ﺬ', 'ﺫ' }, { 'د', 'ﺪ', 'ﺩ', 'ﺪ', 'ﺩ' },
+                { 'ج', 'ﺞ', 'ﺟ', 'ﺠ', 'ﺝ' }, { 'ح', 'ﺢ', 'ﺣ', 'ﺤ', 'ﺡ' }, { 'خ', 'ﺦ', 'ﺧ', 'ﺨ', 'ﺥ' }, { 'ه', 'ﻪ', 'ﻫ', 'ﻬ', 'ﻩ' },
+                { 'ع', 'ﻊ', 'ﻋ', 'ﻌ', 'ﻉ' }, { 'غ', 'ﻎ', 'ﻏ', 'ﻐ', 'ﻍ' }, { 'ف', 'ﻒ', 'ﻓ', 'ﻔ', 'ﻑ' }, { 'ق', 'ﻖ', 'ﻗ', 'ﻘ', 'ﻕ' }, 
+                { 'ث', 'ﺚ', 'ﺛ', 'ﺜ', 'ﺙ' }, { 'ص', 'ﺺ', 'ﺻ', 'ﺼ', 'ﺹ' }, { 'ض', 'ﺾ', 'ﺿ', 'ﻀ', 'ﺽ' }, { 'ط', 'ﻂ', 'ﻃ', 'ﻄ', 'ﻁ' }, 
+                { 'ك', 'ﻚ', 'ﻛ', 'ﻜ', 'ﻙ' }, { 'م', 'ﻢ', 'ﻣ', 'ﻤ', 'ﻡ' }, { 'ن', 'ﻦ', 'ﻧ', 'ﻨ', 'ﻥ' }, { 'ت', 'ﺖ', 'ﺗ', 'ﺘ', 'ﺕ' }, 
+                { 'ا', 'ﺎ', 'ﺍ', 'ﺎ', 'ﺍ' }, { 'ل', 'ﻞ', 'ﻟ', 'ﻠ', 'ﻝ' }, { 'ب', 'ﺐ', 'ﺑ', 'ﺒ', 'ﺏ' }, { 'ي', 'ﻲ', 'ﻳ', 'ﻴ', 'ﻱ' }, 
+                { 'س', 'ﺲ', 'ﺳ', 'ﺴ', 'ﺱ' }, { 'ش', 'ﺶ', 'ﺷ', 'ﺸ', 'ﺵ' }, { 'ظ', 'ﻆ', 'ﻇ', 'ﻈ', 'ﻅ' }, { 'ز', 'ﺰ', 'ﺯ', 'ﺰ', 'ﺯ' }, 
+                { 'و', 'ﻮ', 'ﻭ', 'ﻮ', 'ﻭ' }, { 'ة', 'ﺔ', 'ﺓ', 'ﺓ', 'ﺓ' }, { 'ى', 'ﻰ', 'ﻯ', 'ﻰ', 'ﻯ' }, { 'ر', 'ﺮ', 'ﺭ', 'ﺮ', 'ﺭ' }, 
+                { 'ؤ', 'ﺆ', 'ﺅ', 'ﺆ', 'ﺅ' }, { 'ء', 'ﺀ', 'ﺀ', 'ﺀ', 'ﹿ' }, { 'ئ', 'ﺊ', 'ﺋ', 'ﺌ', 'ﺉ' }, { 'أ', 'ﺄ', 'ﺃ', 'ﺄ', 'ﺃ' }, 
+                { 'آ', 'ﺂ', 'ﺁ', 'ﺂ', 'ﺁ' }, { 'إ', 'ﺈ', 'ﺇ', 'ﺈ', 'ﺇ' } };
+        }
+        
+        void ArabiChar(ref string s)
+        {
+            string neww = "";
+            string t;
+            char[] temp = s.ToCharArray();
+            Array.Reverse(temp, 0, temp.Length);
+            s = new string(temp);
+            for (int i = 0; i < s.Length; )
+            {
+                if (s[i] >= '0' && s[i] <= '9')
+                {
+                    t = "";
+                    while (i < s.Length && s[i] >= '0' && s[i] <= '9')
+                    {
+                        t += s[i];
+                        i++;
+                    }
+                    temp = t.ToCharArray();
+                    Array.Reverse(temp, 0, temp.Length);
+                    t = new string(temp);
+                    neww += t;
+                }
+                else
+                {
+                    neww += s[i];
+                    i++;
+                }
+            }
+            s = neww;
+        }
+        
+        public string DisplayArabic(string s)
+        {
+            if (s.Length <= 1)
+                return s;
+            str = s;
+
+            Pstr = str;
+            bool b1;
+            bool b2;
+
+            for (int j = 0; j < str.Length; j++)
+            {
+                char ch = str.ToCharArray()[j];
+                if ((ch >= 0x0621 && ch <= 0x064a) || (ch >= 0x067e && ch <= 0x06d3))
+                {
+                    int i = 0;
+                    for (; i < N_DISTINCT_CHARACTERS; i++)
+                    {
+                        if (a[i, 0] == str.ToCharArray()[j])
+                        {
+                            break;
+                        }
+                    }
+                    if (i == N_DISTINCT_CHARACTERS)
+                        continue;
+                    if (j == str.Length - 1)
+                        b2 = false;
+                    else
+                        b2 = isFromTheSet1(str.ToCharArray()[j + 1]) || isFromTheSet2(str.ToCharArray()[j + 1]);
+                    if (j == 0)
+                        b1 = false;
+                    else
+                        b1 = isFromTheSet1(str.ToCharArray()[j - 1]);
+
+                    //Middle Mode
+                    if (b1 == true && b2 == true)
+                    {
+                        Pstr = Pstr.Remove(j, 1);
+                        Pstr = Pstr.Insert(j, a[i, 3].ToString());
+                    }
+                    
+                    //End Mode
+                    if (b1 == true && b2 == false)
+                    {
+                        Pstr = Pstr.Remove(j, 1);
+                        Pstr = Pstr.Insert(j, a[i, 1].ToString());
+                    }
+                    
+                    //Begining Mode
+                    if (b1 == false && b2 == true)
+                    {
+                        Pstr = Pstr.Remove(j, 1);
+                        Pstr = Pstr.Insert(j, a[i, 2].ToString());
+                    }
+                    
+                    //Alone Mode
+                    if (b1 == false && b2 == false)
+                    {
+                        Pstr = Pstr.Remove(j, 1);
+                        Pstr = Pstr.Insert(j, a[i, 4].ToString());
+                    }
+                }
+            }
+            ArabiChar(ref Pstr);
+            return Pstr;
+        }
+        
+        bool isFromTheSet1(char ch)
+        {
+            for (int i = 0; i < theSet1.Length; i++)
+            {
+                if (ch == theSet1[i])
+                    return true;
+            }
+            return false;
+        }
+        
+        bool isFromTheSet2(char ch)
+        {
+            for (int i = 0; i < theSet2.Length; i++)
+            {
+                if (ch == theSet2[i])
+                    return true;
+            }
+            return false;
+        }
+    }
+}
