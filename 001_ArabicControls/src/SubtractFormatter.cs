@@ -9,7 +9,6 @@ namespace Arabic.Controls
     using System.Linq;
     using System.Windows.Controls;
     using System.Windows.Data;
-    using System.Windows.Ink;
     using System.Windows.Media.Animation;
 
     /// <summary>

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 
-namespace Arabic.Control
+namespace Arabic.Controls
 {
     public class ArabicShape
     {

@@ -3,7 +3,6 @@ using Microsoft.Phone.Shell;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 
@@ -105,6 +104,8 @@ namespace PhoneApp1 {
         
         #endregion
 
+        private bool _contentLoaded;
+        
         /// <summary>
         /// InitializeComponent
         /// </summary>

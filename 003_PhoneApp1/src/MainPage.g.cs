@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
@@ -86,7 +85,38 @@ namespace PhoneApp1 {
         }
 
 
+        Arabic.Controls.ArabicShape crAr;
 
+        internal System.Windows.Controls.Grid grid1;
+        
+        internal System.Windows.Media.Animation.Storyboard ScrollTextStoryboard;
+        
+        internal System.Windows.Media.Animation.DoubleAnimationUsingKeyFrames ScrollTextAnimation;
+        
+        internal System.Windows.Media.Animation.SplineDoubleKeyFrame SlideKeyFrameBegin;
+        
+        internal System.Windows.Media.Animation.SplineDoubleKeyFrame SlideKeyFrame;
+        
+        internal System.Windows.Shapes.Rectangle PaddingRectangle;
+        
+        internal Arabic.Controls.Keyboard keyboard;
+        
+        internal Arabic.Controls.RTLTextBox rTLTextBox1;
+        
+        internal Arabic.Controls.RTLTextBox textBlock;
+        
+        internal Arabic.Controls.RTLTextBlock lblUserName;
+        
+        internal Arabic.Controls.RTLTextBlock lblPassword;
+        
+        internal System.Windows.Controls.Button btnlogin;
+        
+        internal System.Windows.Controls.Button btnClose;
+        
+        internal System.Windows.Controls.ListBox listBox1;
+        
+        private bool _contentLoaded;
+        
         /// <summary>
         /// InitializeComponent
         /// </summary>
