@@ -206,13 +206,13 @@ namespace Arabic.Controls
                     if (lastIndex == -1)
                     {
                         // A single too-wide word is cut one character at a time until it fits, and
-                        // the start index then moves on by the characters kept less one.
+                        // the start index then moves on by the characters kept.
                         while (CurrentTextBlock.ActualWidth > MaxLineWidth)
                         {
                             builder.Remove(builder.Length - 1, 1);
                             CurrentTextBlock.Text = builder.ToString();
                         }
-                        currentFirstIndex = (builder.Length - 1) + currentFirstIndex;
+                        currentFirstIndex = builder.Length + currentFirstIndex;
                     }
                     else
                     {

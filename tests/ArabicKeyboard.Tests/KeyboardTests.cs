@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using Arabic.Controls;
+using Microsoft.Phone;
+using Microsoft.Phone.Controls;
+using Microsoft.Xna.Framework.Audio;
+using Xunit;
+
+public class KeyboardTests
+{
+    static RTLTextBox Box { get { return TestApp.Find<RTLTextBox>("textBlock"); } }
+
+    [Fact]
+    public void TypingAppendsToTheFocusedBoxRightToLeftAndMovesTheCursor()
+    {
+        TestApp.Fresh();
+        TestApp.Tap("textBlock");
+        foreach (int code in new[] { 1590, 32, 1589, 13, 1587 })
+            TestApp.Press(code);
+
+        Assert.Equal("ض ص\rس", Box.RawText);
+        Assert.Equal(new[] { "ص ض", "س" }, TestApp.Lines(Box.internalTextBlock));
+        // Right to left the cursor starts 72 in from the right edge and moves left by the text's width.
+        Assert.Equal(460 - 72 - 10, Box.cursorPositionTransform.X);
+    }
+
+    [Fact]
+    public void EnterIsDroppedWhereAcceptsReturnIsFalse()
+    {
+        TestApp.Fresh();
+        TestApp.Tap("rTLTextBox1");
+        TestApp.Press(13);
+        TestApp.Press(1590);
+        Assert.Equal("ض", TestApp.Find<RTLTextBox>("rTLTextBox1").RawText);
+    }
+
+    [Fact]
+    public void AfterDefocusTheBoxTakesNoKeys()
+    {
+        TestApp.Fresh();
+        TestApp.Tap("textBlock");
+        List<int> released = new List<int>();
+        Key.KeyDownEventHandler listener = (sender, e) => released.Add(e.PlatformkeyCode);
+        TestApp.Keyboard.KeyUp += listener;
+        Box.Defocus();
+        TestApp.Press(1590);
+        TestApp.Keyboard.KeyUp -= listener;
+
+        Assert.Equal(new[] { 1590 }, released);
+        Assert.Equal("", Box.RawText);
+    }
+
+    [Fact]
+    public void ThePreviewStandsOverTheKeyUntil50MillisecondsAfterTheRelease()
+    {
+        TestApp.Fresh();
+        TestApp.Tap("textBlock");
+        Keyboard keyboard = TestApp.Keyboard;
+        Key key = keyboard.stackPanel.Children.Cast<StackPanel>().SelectMany(row => row.Children.Cast<Key>())
+            .First(k => ((KeyboardKey)k.DataContext).PlatformkeyCode == 1590);
+        Key preview = (Key)keyboard.canvas.Children[0];
+
+        Assert.True(PhoneHost.Key(1590, 0));
+        System.Windows.Point at = key.TransformToVisual(keyboard.canvas).Transform(new System.Windows.Point());
+        Assert.Equal(1, preview.Opacity);
+        Assert.Same(key.DataContext, preview.DataContext);
+        Assert.Equal(at.X - 40 * 0.3, Canvas.GetLeft(preview), 6);
+        Assert.Equal(at.Y - 72 - 72 * 0.1, Canvas.GetTop(preview), 6);
+
+        PhoneHost.RunDispatcher(150);
+        Assert.Equal(0, preview.Opacity);
+    }
+
+    [Fact]
+    public void TheTapFunctionAndSpacebarSoundsLoadAndPlay()
+    {
+        foreach (string name in new[] { "effectNormal", "effectSpecial", "effectSpacebar" })
+        {
+            SoundEffect effect = (SoundEffect)typeof(Key).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Assert.True(effect.Duration > TimeSpan.Zero);
+        }
+        foreach (int code in new[] { 1590, 233, 32 })
+            new Key(new KeyboardKey("", "CONTROL", code, 40, 72, 0, "")).PlaySound();
+    }
+
+    [Fact]
+    public void BackspaceRemovesAtOnceThenRepeatsFasterFromTheEighthRepeatUntilReleased()
+    {
+        TestApp.Fresh();
+        TestApp.Tap("textBlock");
+        Box.RawText = new string('ض', 40);
+        Box.Update();
+
+        // At once, then after 200 and 400 ms.
+        PhoneHost.Key(8, 500);
+        PhoneHost.RunDispatcher(300);
+        Assert.Equal(37, Box.internalTextBlock.InternalText.DisplayText.Length);
+
+        // Eight repeats every 200 ms to 1600 ms, then every 100 ms: about 23 in 3 s, 16 without the speed-up.
+        PhoneHost.Key(8, 3000);
+        PhoneHost.RunDispatcher(300);
+        int left = Box.internalTextBlock.InternalText.DisplayText.Length;
+        Assert.InRange(37 - left, 20, 24);
+        PhoneHost.RunDispatcher(400);
+        Assert.Equal(left, Box.internalTextBlock.InternalText.DisplayText.Length);
+    }
+
+    [Fact]
+    public void ShiftSymAndSym2SwitchLayoutsAndEachLayoutsRowsAreBuiltOnce()
+    {
+        TestApp.Fresh();
+        Func<UIElementList> shown = () => new UIElementList(TestApp.Keyboard.stackPanel.Children);
+        UIElementList small = shown();
+
+        var steps = new[]
+        {
+            Tuple.Create(233, LayoutId.Capital), Tuple.Create(0, LayoutId.Symbols1), Tuple.Create(0, LayoutId.Capital),
+            Tuple.Create(233, LayoutId.Small), Tuple.Create(0, LayoutId.Symbols1), Tuple.Create(380, LayoutId.Symbols2),
+            Tuple.Create(380, LayoutId.Symbols1), Tuple.Create(0, LayoutId.Small)
+        };
+        Dictionary<LayoutId, UIElementList> rows = new Dictionary<LayoutId, UIElementList> { { LayoutId.Small, small } };
+        foreach (var step in steps)
+        {
+            TestApp.Press(step.Item1);
+            Assert.Equal(step.Item2, SIP.Instance.ActiveLayout.Id);
+            UIElementList now = shown();
+            Assert.Equal(SIP.Instance.ActiveLayout.KeyRows.Count, now.Count);
+            if (rows.ContainsKey(step.Item2))
+                Assert.Equal(rows[step.Item2], now);
+            else
+                Assert.DoesNotContain(now, row => rows.Values.Any(built => built.Contains(row)));
+            rows[step.Item2] = now;
+        }
+    }
+
+    class UIElementList : List<System.Windows.UIElement>
+    {
+        public UIElementList(IEnumerable<System.Windows.UIElement> rows) : base(rows) { }
+    }
+
+    [Fact]
+    public void ShowDismissAndHideSlideTheKeyboardAndRaiseTheirEvents()
+    {
+        TestApp.Fresh();
+        Keyboard keyboard = TestApp.Keyboard;
+        int shows = 0, hides = 0;
+        EventHandler show = (s, e) => shows++, hide = (s, e) => hides++;
+        keyboard.KeyboardShow += show;
+        keyboard.KeyboardHide += hide;
+
+        keyboard.Show();
+        PhoneHost.RunDispatcher(100);
+        Assert.True(SIP.Instance.Visible);
+        Assert.Equal(-keyboard.Height, keyboard.keyboardTransform.Y);
+        keyboard.Dismiss();
+        PhoneHost.RunDispatcher(100);
+        Assert.False(SIP.Instance.Visible);
+        Assert.Equal(keyboard.Height, keyboard.keyboardTransform.Y);
+        keyboard.Hide();
+        Assert.Equal(keyboard.Height, keyboard.keyboardTransform.Y);
+        PhoneHost.RunDispatcher(100);
+        Assert.Equal(-keyboard.Height, keyboard.keyboardTransform.Y);
+        Assert.True(SIP.Instance.Visible);
+
+        keyboard.KeyboardShow -= show;
+        keyboard.KeyboardHide -= hide;
+        Assert.Equal(new[] { 2, 2 }, new[] { shows, hides });
+    }
+
+    [Fact]
+    public void InLandscapeEveryLayoutsKeysAreWiderAndLowerAndTheKeyboardFollows()
+    {
+        TestApp.Fresh();
+        KeyboardKey[] keys = SIP.Instance.Layouts.Values.SelectMany(l => l.KeyRows).SelectMany(r => r.Keys).ToArray();
+        double[] widths = keys.Select(k => k.Width).ToArray();
+        try
+        {
+            ApplicationGlobals.Instance.Orientation = PageOrientation.LandscapeLeft;
+            TestApp.Keyboard.Keyboard__OrientationChanged(null, new OrientationChangedEventArgs(PageOrientation.LandscapeLeft));
+
+            for (int i = 0; i < keys.Length; i++)
+            {
+                Assert.Equal(widths[i] * 1.511, keys[i].Width, 6);
+                Assert.Equal(72 * 0.72, keys[i].Height, 6);
+            }
+            Assert.Equal(480 * 1.511, SIP.Instance.Width, 6);
+            Assert.Equal(4 * 72 * 0.72, SIP.Instance.Height, 6);
+            Assert.Equal(SIP.Instance.Height, TestApp.Keyboard.Height);
+        }
+        finally
+        {
+            ApplicationGlobals.Instance.Orientation = PageOrientation.Portrait;
+            TestApp.Keyboard.Keyboard__OrientationChanged(null, new OrientationChangedEventArgs(PageOrientation.Portrait));
+        }
+        Assert.Equal(widths, keys.Select(k => k.Width));
+    }
+
+    [Fact]
+    public void SipRejectsAnUnknownLayoutAndKnowsItsSixSpecialKeys()
+    {
+        Assert.Throws<ArgumentException>(() => SIP.Instance.SwitchLayout((LayoutId)42));
+        foreach (int code in new[] { 32, 8, 233, 0, 13, 380 })
+            Assert.True(SIP.Instance.IsSpecialKey(new KeyboardKey("", "CONTROL", code, 40, 72, 0, "")));
+        foreach (int code in new[] { 1590, 48, 9 })
+            Assert.False(SIP.Instance.IsSpecialKey(new KeyboardKey("", "EN", code, 40, 72, 0, "")));
+    }
+}
