@@ -42,8 +42,11 @@ namespace System.Windows
                 };
                 XamlServices.Transform(reader, new XamlObjectWriter(Context, settings), false);
             }
-            foreach (DependencyObject named in scope.Values.OfType<DependencyObject>().Concat(new[] { component as DependencyObject }).Where(d => d != null && d.Scope == null))
+            foreach (DependencyObject named in scope.Values.OfType<DependencyObject>().Where(d => d.Scope == null))
                 named.Scope = scope;
+            DependencyObject root = component as DependencyObject;
+            if (root != null)
+                root.Scope = scope;
         }
     }
 
