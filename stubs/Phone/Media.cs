@@ -20,8 +20,6 @@ namespace System.Windows.Media
         public byte B { get; set; }
 
         public static Color FromArgb(byte a, byte r, byte g, byte b) { return new Color { A = a, R = r, G = g, B = b }; }
-
-        public override string ToString() { return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B); }
     }
 
     [TypeConverter(typeof(TextConverter<Brush>))]
@@ -39,7 +37,6 @@ namespace System.Windows.Media
     {
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get; set; }
-        public override string ToString() { return Color.ToString(); }
     }
 
     public class ImageSource : DependencyObject { }
@@ -125,9 +122,7 @@ namespace System.Windows.Media.Animation
         public event EventHandler Completed;
 
         public static void SetTargetName(Timeline element, string name) { element.TargetName = name; }
-        public static string GetTargetName(Timeline element) { return element.TargetName; }
         public static void SetTargetProperty(Timeline element, string path) { element.TargetProperty = path; }
-        public static string GetTargetProperty(Timeline element) { return element.TargetProperty; }
 
         public void Begin()
         {

@@ -68,7 +68,7 @@ namespace Microsoft.Phone.Controls
             page.NavigationService = new NavigationService(this);
             Content = page;
             if (Navigated != null)
-                Navigated(this, new NavigationEventArgs(page, source));
+                Navigated(this, new NavigationEventArgs());
             return true;
         }
 

@@ -58,9 +58,9 @@ namespace Microsoft.Phone
             Point at = element.Offset;
             at.X += 1;
             at.Y += 1;
-            element.RaiseBubbling(new MouseButtonEventArgs { Point = at, OriginalSource = element }, true);
+            element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, true);
             element.RaiseGotFocus();
-            element.RaiseBubbling(new MouseButtonEventArgs { Point = at, OriginalSource = element }, false);
+            element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, false);
             return true;
         }
 
@@ -76,11 +76,11 @@ namespace Microsoft.Phone
             Point at = button.Offset;
             at.X += 1;
             at.Y += 1;
-            button.RaiseMouseEnter(new MouseEventArgs { Point = at, OriginalSource = button });
-            button.RaiseBubbling(new MouseButtonEventArgs { Point = at, OriginalSource = button }, true);
+            button.RaiseMouseEnter(new MouseEventArgs { Point = at });
+            button.RaiseBubbling(new MouseButtonEventArgs { Point = at }, true);
             RunDispatcher(holdMilliseconds);
             Touch.Report(TouchAction.Up);
-            button.RaiseMouseLeave(new MouseEventArgs { Point = at, OriginalSource = button });
+            button.RaiseMouseLeave(new MouseEventArgs { Point = at });
             return true;
         }
 

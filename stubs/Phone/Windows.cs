@@ -53,17 +53,13 @@ namespace System.Windows
         internal static Thickness Parse(string text) { return new Thickness(double.Parse(text, Globalization.CultureInfo.InvariantCulture)); }
     }
 
-    public class RoutedEventArgs : EventArgs
-    {
-        public object OriginalSource { get; internal set; }
-    }
+    public class RoutedEventArgs : EventArgs { }
 
     public class SizeChangedEventArgs : RoutedEventArgs { }
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
-        public object OldValue { get; private set; }
+        internal DependencyPropertyChangedEventArgs(object newValue) { NewValue = newValue; }
         public object NewValue { get; private set; }
     }
 
@@ -124,7 +120,7 @@ namespace System.Windows
             if (Equals(old, value))
                 return;
             if (dp.Callback != null)
-                dp.Callback(this, new DependencyPropertyChangedEventArgs(old, value));
+                dp.Callback(this, new DependencyPropertyChangedEventArgs(value));
             if (ValueChanged != null)
                 ValueChanged(dp.Name);
         }
@@ -241,7 +237,7 @@ namespace System.Windows
 
         internal void RaiseMouseEnter(MouseEventArgs e) { if (MouseEnter != null) MouseEnter(this, e); }
         internal void RaiseMouseLeave(MouseEventArgs e) { if (MouseLeave != null) MouseLeave(this, e); }
-        internal void RaiseGotFocus() { if (GotFocus != null) GotFocus(this, new RoutedEventArgs { OriginalSource = this }); }
+        internal void RaiseGotFocus() { if (GotFocus != null) GotFocus(this, new RoutedEventArgs()); }
 
         /// <summary>Raises a button event here, then on each parent, until a handler handles it.</summary>
         internal void RaiseBubbling(MouseButtonEventArgs e, bool down)
@@ -302,9 +298,9 @@ namespace System.Windows
 
         public virtual void OnApplyTemplate() { }
 
-        internal void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this }); }
+        internal void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs()); }
 
-        void RaiseSizeChanged() { if (SizeChanged != null) SizeChanged(this, new SizeChangedEventArgs { OriginalSource = this }); }
+        void RaiseSizeChanged() { if (SizeChanged != null) SizeChanged(this, new SizeChangedEventArgs()); }
     }
 
     /// <summary>An entry that XAML names with x:Name alone is kept under itself.</summary>

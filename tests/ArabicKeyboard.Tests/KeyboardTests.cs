@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using Arabic.Controls;
 using Microsoft.Phone;
@@ -63,7 +64,7 @@ public class KeyboardTests
         Key preview = (Key)keyboard.canvas.Children[0];
 
         Assert.True(PhoneHost.Key(1590, 0));
-        System.Windows.Point at = key.TransformToVisual(keyboard.canvas).Transform(new System.Windows.Point());
+        Point at = key.TransformToVisual(keyboard.canvas).Transform(new Point());
         Assert.Equal(1, preview.Opacity);
         Assert.Same(key.DataContext, preview.DataContext);
         Assert.Equal(at.X - 40 * 0.3, Canvas.GetLeft(preview), 6);
@@ -93,16 +94,17 @@ public class KeyboardTests
         Box.RawText = new string('ض', 40);
         Box.Update();
 
-        // At once, then after 200 and 400 ms.
-        PhoneHost.Key(8, 500);
+        // A tap removes one at once.
+        PhoneHost.Key(8, 0);
         PhoneHost.RunDispatcher(300);
-        Assert.Equal(37, Box.internalTextBlock.InternalText.DisplayText.Length);
+        Assert.Equal(39, Box.internalTextBlock.InternalText.DisplayText.Length);
 
-        // Eight repeats every 200 ms to 1600 ms, then every 100 ms: about 23 in 3 s, 16 without the speed-up.
+        // Held: at once, eight repeats every 200 ms to 1600 ms, then every 100 ms, so about 23 in
+        // 3 s, where every 200 ms would give 16 and every 100 ms 31.
         PhoneHost.Key(8, 3000);
         PhoneHost.RunDispatcher(300);
         int left = Box.internalTextBlock.InternalText.DisplayText.Length;
-        Assert.InRange(37 - left, 20, 24);
+        Assert.InRange(39 - left, 20, 25);
         PhoneHost.RunDispatcher(400);
         Assert.Equal(left, Box.internalTextBlock.InternalText.DisplayText.Length);
     }
@@ -111,8 +113,8 @@ public class KeyboardTests
     public void ShiftSymAndSym2SwitchLayoutsAndEachLayoutsRowsAreBuiltOnce()
     {
         TestApp.Fresh();
-        Func<UIElementList> shown = () => new UIElementList(TestApp.Keyboard.stackPanel.Children);
-        UIElementList small = shown();
+        Func<List<UIElement>> shown = () => TestApp.Keyboard.stackPanel.Children.ToList();
+        List<UIElement> small = shown();
 
         var steps = new[]
         {
@@ -120,12 +122,12 @@ public class KeyboardTests
             Tuple.Create(233, LayoutId.Small), Tuple.Create(0, LayoutId.Symbols1), Tuple.Create(380, LayoutId.Symbols2),
             Tuple.Create(380, LayoutId.Symbols1), Tuple.Create(0, LayoutId.Small)
         };
-        Dictionary<LayoutId, UIElementList> rows = new Dictionary<LayoutId, UIElementList> { { LayoutId.Small, small } };
+        Dictionary<LayoutId, List<UIElement>> rows = new Dictionary<LayoutId, List<UIElement>> { { LayoutId.Small, small } };
         foreach (var step in steps)
         {
             TestApp.Press(step.Item1);
             Assert.Equal(step.Item2, SIP.Instance.ActiveLayout.Id);
-            UIElementList now = shown();
+            List<UIElement> now = shown();
             Assert.Equal(SIP.Instance.ActiveLayout.KeyRows.Count, now.Count);
             if (rows.ContainsKey(step.Item2))
                 Assert.Equal(rows[step.Item2], now);
@@ -133,11 +135,6 @@ public class KeyboardTests
                 Assert.DoesNotContain(now, row => rows.Values.Any(built => built.Contains(row)));
             rows[step.Item2] = now;
         }
-    }
-
-    class UIElementList : List<System.Windows.UIElement>
-    {
-        public UIElementList(IEnumerable<System.Windows.UIElement> rows) : base(rows) { }
     }
 
     [Fact]

@@ -12,6 +12,9 @@ static class TestApp
 {
     static TestApp()
     {
+        // The test thread is a pool thread that blocks while it runs the UI queue, so timers get
+        // pool threads of their own at once, as they do beside the phone's UI thread.
+        System.Threading.ThreadPool.SetMinThreads(8, 8);
         PhoneHost.Start(() => new PhoneApp1.App(), false);
     }
 
