@@ -55,9 +55,7 @@ namespace Microsoft.Phone
             UIElement element = Page.FindName(name) as UIElement;
             if (element == null)
                 return false;
-            Point at = element.Offset;
-            at.X += 1;
-            at.Y += 1;
+            Point at = JustInside(element);
             element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, true);
             element.RaiseGotFocus();
             element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, false);
@@ -73,9 +71,7 @@ namespace Microsoft.Phone
             Button button = Tree(Page).OfType<Button>().FirstOrDefault(b => Enabled(b) && HasCode(b.DataContext, code));
             if (button == null)
                 return false;
-            Point at = button.Offset;
-            at.X += 1;
-            at.Y += 1;
+            Point at = JustInside(button);
             button.RaiseMouseEnter(new MouseEventArgs { Point = at });
             button.RaiseBubbling(new MouseButtonEventArgs { Point = at }, true);
             RunDispatcher(holdMilliseconds);
@@ -134,6 +130,12 @@ namespace Microsoft.Phone
                 }
                 output.Write(!done ? "nothing to touch for that: use tap NAME, key CODE [MS] or back\n" : Ended ? "the app has ended\n" : Screen());
             }
+        }
+
+        static Point JustInside(UIElement element)
+        {
+            Point offset = element.Offset;
+            return new Point(offset.X + 1, offset.Y + 1);
         }
 
         static IEnumerable<UIElement> Tree(UIElement root)
