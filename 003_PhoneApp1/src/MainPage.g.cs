@@ -42,6 +42,7 @@ namespace PhoneApp1 {
         {
             Scroll(0);
             textBlock.Defocus();
+            rTLTextBox1.Defocus();
         }        
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)

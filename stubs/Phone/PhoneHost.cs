@@ -49,13 +49,18 @@ namespace Microsoft.Phone
             Dispatcher.Main.Run(milliseconds);
         }
 
-        /// <summary>Touches the page's element of that name just inside its offset; false if there is none.</summary>
+        /// <summary>
+        /// Touches the page's element of that name just inside its offset; false if there is none
+        /// or that point is off the screen.
+        /// </summary>
         public static bool Tap(string name)
         {
             UIElement element = Page.FindName(name) as UIElement;
             if (element == null)
                 return false;
             Point at = JustInside(element);
+            if (!OnScreen(at))
+                return false;
             element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, true);
             element.RaiseGotFocus();
             element.RaiseBubbling(new MouseButtonEventArgs { Point = at }, false);
@@ -64,11 +69,12 @@ namespace Microsoft.Phone
 
         /// <summary>
         /// Touches the key of the shown layout whose PlatformkeyCode is code, holds it while the
-        /// UI thread runs, and lifts; false if the layout has no such key.
+        /// UI thread runs, and lifts; false if the layout has no such key on the screen.
         /// </summary>
         public static bool Key(int code, int holdMilliseconds)
         {
-            Button button = Tree(Page).OfType<Button>().FirstOrDefault(b => Enabled(b) && HasCode(b.DataContext, code));
+            Button button = Tree(Page).OfType<Button>()
+                .FirstOrDefault(b => Enabled(b) && HasCode(b.DataContext, code) && OnScreen(JustInside(b)));
             if (button == null)
                 return false;
             Point at = JustInside(button);
@@ -136,6 +142,12 @@ namespace Microsoft.Phone
         {
             Point offset = element.Offset;
             return new Point(offset.X + 1, offset.Y + 1);
+        }
+
+        /// <summary>A finger touches only what lies on the phone's 480 by 800 screen.</summary>
+        static bool OnScreen(Point at)
+        {
+            return at.X >= 0 && at.X < 480 && at.Y >= 0 && at.Y < 800;
         }
 
         static IEnumerable<UIElement> Tree(UIElement root)

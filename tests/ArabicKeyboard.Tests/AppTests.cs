@@ -42,12 +42,13 @@ public class AppTests
     }
 
     [Fact]
-    public void TappingAboveTheKeyboardOrBackSlidesItAwayAndStaysOnThePage()
+    public void TappingAboveTheKeyboardOrBackSlidesItAwayAndLeavesBothBoxesIdle()
     {
         TestApp.Fresh();
+        RTLTextBox[] boxes = { TestApp.Find<RTLTextBox>("textBlock"), TestApp.Find<RTLTextBox>("rTLTextBox1") };
         foreach (bool back in new[] { false, true })
         {
-            TestApp.Tap("textBlock");
+            TestApp.Tap(back ? "rTLTextBox1" : "textBlock");
             Assert.True(SIP.Instance.Visible);
             if (back)
                 PhoneHost.Back();
@@ -57,7 +58,13 @@ public class AppTests
             Assert.False(SIP.Instance.Visible);
             Assert.True(TestApp.Top(TestApp.Keyboard) >= 800);
             Assert.Equal(0, TestApp.Find<Rectangle>("PaddingRectangle").Height);
+            Assert.All(boxes, box => Assert.False(box.Focused));
         }
         Assert.False(PhoneHost.Ended);
+
+        // Tapped again, the box takes each key once.
+        TestApp.Tap("rTLTextBox1");
+        TestApp.Press(1576);
+        Assert.Equal("ب", boxes[1].RawText);
     }
 }

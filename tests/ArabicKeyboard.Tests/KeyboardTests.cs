@@ -113,6 +113,7 @@ public class KeyboardTests
     public void ShiftSymAndSym2SwitchLayoutsAndEachLayoutsRowsAreBuiltOnce()
     {
         TestApp.Fresh();
+        TestApp.Tap("textBlock");
         Func<List<UIElement>> shown = () => TestApp.Keyboard.stackPanel.Children.ToList();
         List<UIElement> small = shown();
 

@@ -44,10 +44,13 @@ static class TestApp
 
     internal static void Fresh()
     {
+        // Keys can be touched only while the keyboard is on the screen.
+        if (!SIP.Instance.Visible)
+            Keyboard.Show();
+        PhoneHost.RunDispatcher(100);
         while (SIP.Instance.ActiveLayout.Id != LayoutId.Small)
             Press(SIP.Instance.ActiveLayout.Id == LayoutId.Capital ? 233 : 0);
-        if (SIP.Instance.Visible)
-            Keyboard.Dismiss();
+        Keyboard.Dismiss();
         foreach (RTLTextBox box in new[] { Find<RTLTextBox>("textBlock"), Find<RTLTextBox>("rTLTextBox1") })
         {
             box.Defocus();
