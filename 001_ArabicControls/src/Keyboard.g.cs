@@ -1,15 +1,3 @@
-/*
- * The part of Keyboard that XAML generates from Keyboard.xaml: its named elements and
- * InitializeComponent.
- */
-using System;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
-
 namespace Arabic.Controls {
     public partial class Keyboard : System.Windows.Controls.UserControl {
         

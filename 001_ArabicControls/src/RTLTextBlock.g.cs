@@ -1,15 +1,3 @@
-/*
- * The part of RTLTextBlock that XAML generates from RTLTextBlock.xaml: its named elements and
- * InitializeComponent.
- */
-using System;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
-
 namespace Arabic.Controls {
     public partial class RTLTextBlock : System.Windows.Controls.UserControl {
         

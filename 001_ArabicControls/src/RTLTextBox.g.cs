@@ -1,15 +1,3 @@
-/*
- * The part of RTLTextBox that XAML generates from RTLTextBox.xaml: its named elements and
- * InitializeComponent.
- */
-using System;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
-
 namespace Arabic.Controls {
     public partial class RTLTextBox : System.Windows.Controls.UserControl {
         

@@ -17,9 +17,16 @@ namespace System.Windows.Controls
     {
         readonly DependencyObject owner;
 
-        internal UIElementCollection(DependencyObject owner) { this.owner = owner; }
+        internal UIElementCollection(DependencyObject owner)
+        {
+            this.owner = owner;
+        }
 
-        protected override void InsertItem(int index, UIElement item) { base.InsertItem(index, item); owner.Adopt(item); }
+        protected override void InsertItem(int index, UIElement item)
+        {
+            base.InsertItem(index, item);
+            owner.Adopt(item);
+        }
 
         protected override void SetItem(int index, UIElement item)
         {
@@ -39,9 +46,14 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        public Control()
+        {
+            FontSize = 20;
+        }
+
         public Brush Background { get; set; }
         public Brush Foreground { get; set; }
-        public double FontSize { get; set; } = 20;
+        public double FontSize { get; set; }
     }
 
     [ContentProperty("Content")]
@@ -52,7 +64,12 @@ namespace System.Windows.Controls
         public object Content
         {
             get { return content; }
-            set { Drop(content as DependencyObject); content = value; Adopt(content as DependencyObject); }
+            set
+            {
+                Drop(content as DependencyObject);
+                content = value;
+                Adopt(content as DependencyObject);
+            }
         }
     }
 
@@ -64,7 +81,12 @@ namespace System.Windows.Controls
         public UIElement Content
         {
             get { return content; }
-            set { Drop(content); content = value; Adopt(content); }
+            set
+            {
+                Drop(content);
+                content = value;
+                Adopt(content);
+            }
         }
     }
 
@@ -73,13 +95,18 @@ namespace System.Windows.Controls
     [ContentProperty("Items")]
     public class ListBox : Control
     {
-        public ItemCollection Items { get; } = new ItemCollection();
+        readonly ItemCollection items = new ItemCollection();
+
+        public ItemCollection Items { get { return items; } }
     }
 
     [ContentProperty("Children")]
     public class Panel : FrameworkElement
     {
-        protected Panel() { Children = new UIElementCollection(this); }
+        protected Panel()
+        {
+            Children = new UIElementCollection(this);
+        }
 
         public Brush Background { get; set; }
         public UIElementCollection Children { get; private set; }
@@ -94,9 +121,15 @@ namespace System.Windows.Controls
         public Orientation Orientation { get; set; }
 
         /// <summary>Unless set, as wide as its children side by side, or as the widest when stacked.</summary>
-        public override double ActualWidth { get { return double.IsNaN(Width) ? Measure(Orientation.Horizontal, c => c.ActualWidth) : Width; } }
+        public override double ActualWidth
+        {
+            get { return double.IsNaN(Width) ? Measure(Orientation.Horizontal, c => c.ActualWidth) : Width; }
+        }
 
-        public override double ActualHeight { get { return double.IsNaN(Height) ? Measure(Orientation.Vertical, c => c.ActualHeight) : Height; } }
+        public override double ActualHeight
+        {
+            get { return double.IsNaN(Height) ? Measure(Orientation.Vertical, c => c.ActualHeight) : Height; }
+        }
 
         double Measure(Orientation along, Func<FrameworkElement, double> size)
         {
@@ -107,13 +140,30 @@ namespace System.Windows.Controls
 
     public class Canvas : Panel
     {
-        static readonly DependencyProperty LeftProperty = DependencyProperty.Register("Left", typeof(double), typeof(Canvas), null);
-        static readonly DependencyProperty TopProperty = DependencyProperty.Register("Top", typeof(double), typeof(Canvas), null);
+        static readonly DependencyProperty LeftProperty =
+            DependencyProperty.Register("Left", typeof(double), typeof(Canvas), null);
+        static readonly DependencyProperty TopProperty =
+            DependencyProperty.Register("Top", typeof(double), typeof(Canvas), null);
 
-        public static double GetLeft(UIElement element) { return (double)element.GetValue(LeftProperty); }
-        public static void SetLeft(UIElement element, double length) { element.SetValue(LeftProperty, length); }
-        public static double GetTop(UIElement element) { return (double)element.GetValue(TopProperty); }
-        public static void SetTop(UIElement element, double length) { element.SetValue(TopProperty, length); }
+        public static double GetLeft(UIElement element)
+        {
+            return (double)element.GetValue(LeftProperty);
+        }
+
+        public static void SetLeft(UIElement element, double length)
+        {
+            element.SetValue(LeftProperty, length);
+        }
+
+        public static double GetTop(UIElement element)
+        {
+            return (double)element.GetValue(TopProperty);
+        }
+
+        public static void SetTop(UIElement element, double length)
+        {
+            element.SetValue(TopProperty, length);
+        }
     }
 
     [ContentProperty("Child")]
@@ -127,14 +177,25 @@ namespace System.Windows.Controls
         public UIElement Child
         {
             get { return child; }
-            set { Drop(child); child = value; Adopt(child); }
+            set
+            {
+                Drop(child);
+                child = value;
+                Adopt(child);
+            }
         }
     }
 
     public class TextBlock : FrameworkElement
     {
-        public string Text { get; set; } = "";
-        public double FontSize { get; set; } = 20;
+        public TextBlock()
+        {
+            Text = "";
+            FontSize = 20;
+        }
+
+        public string Text { get; set; }
+        public double FontSize { get; set; }
         public Brush Foreground { get; set; }
         public TextAlignment TextAlignment { get; set; }
 
@@ -142,7 +203,7 @@ namespace System.Windows.Controls
         public override double ActualWidth { get { return (Text ?? "").Length * FontSize / 2; } }
     }
 
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
+    public enum Stretch { None }
 
     public class Image : FrameworkElement
     {

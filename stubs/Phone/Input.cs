@@ -17,7 +17,7 @@ namespace System.Windows.Input
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
     public delegate void TouchFrameEventHandler(object sender, TouchFrameEventArgs e);
 
-    public enum TouchAction { Down = 1, Move = 2, Up = 3 }
+    public enum TouchAction { Up }
 
     public class MouseEventArgs : RoutedEventArgs
     {
@@ -26,7 +26,7 @@ namespace System.Windows.Input
         /// <summary>The touch point less the element's offset.</summary>
         public Point GetPosition(UIElement relativeTo)
         {
-            Point offset = relativeTo == null ? new Point() : relativeTo.Offset;
+            Point offset = relativeTo.Offset;
             return new Point(Point.X - offset.X, Point.Y - offset.Y);
         }
     }
@@ -45,7 +45,10 @@ namespace System.Windows.Input
     {
         internal TouchAction Action;
 
-        public TouchPoint GetPrimaryTouchPoint(UIElement relativeTo) { return new TouchPoint { Action = Action }; }
+        public TouchPoint GetPrimaryTouchPoint(UIElement relativeTo)
+        {
+            return new TouchPoint { Action = Action };
+        }
     }
 
     public static class Touch
@@ -78,14 +81,17 @@ namespace System.Windows.Data
         PropertyInfo targetProperty;
         object source;
 
-        public Binding() { }
-        public Binding(string path) { Path = path; }
+        public Binding(string path)
+        {
+            Path = path;
+        }
 
         public string Path { get; set; }
 
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            IProvideValueTarget provided = (IProvideValueTarget)serviceProvider.GetService(typeof(IProvideValueTarget));
+            IProvideValueTarget provided =
+                (IProvideValueTarget)serviceProvider.GetService(typeof(IProvideValueTarget));
             Binding binding = new Binding(Path)
             {
                 target = (DependencyObject)provided.TargetObject,
@@ -151,10 +157,16 @@ namespace System.Windows.Navigation
     {
         readonly PhoneApplicationFrame frame;
 
-        internal NavigationService(PhoneApplicationFrame frame) { this.frame = frame; }
+        internal NavigationService(PhoneApplicationFrame frame)
+        {
+            this.frame = frame;
+        }
 
         /// <summary>There is one page and nothing to go back to, so this ends the app.</summary>
-        public void GoBack() { frame.GoBack(); }
+        public void GoBack()
+        {
+            frame.GoBack();
+        }
     }
 }
 
@@ -167,7 +179,10 @@ namespace System.Windows.Threading
 
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
 
-        public void BeginInvoke(Action a) { queue.Add(a); }
+        public void BeginInvoke(Action a)
+        {
+            queue.Add(a);
+        }
 
         /// <summary>Runs what is queued, and what comes in meanwhile, for the given time.</summary>
         internal void Run(int milliseconds)

@@ -19,7 +19,10 @@ namespace System.Windows.Media
         public byte G { get; set; }
         public byte B { get; set; }
 
-        public static Color FromArgb(byte a, byte r, byte g, byte b) { return new Color { A = a, R = r, G = g, B = b }; }
+        public static Color FromArgb(byte a, byte r, byte g, byte b)
+        {
+            return new Color { A = a, R = r, G = g, B = b };
+        }
     }
 
     [TypeConverter(typeof(TextConverter<Brush>))]
@@ -29,13 +32,18 @@ namespace System.Windows.Media
         internal static Brush Parse(string text)
         {
             uint argb = uint.Parse(text.TrimStart('#'), NumberStyles.HexNumber);
-            return new SolidColorBrush(Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
+            Color color = Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
+            return new SolidColorBrush(color);
         }
     }
 
     public class SolidColorBrush : Brush
     {
-        public SolidColorBrush(Color color) { Color = color; }
+        public SolidColorBrush(Color color)
+        {
+            Color = color;
+        }
+
         public Color Color { get; set; }
     }
 
@@ -52,14 +60,28 @@ namespace System.Windows.Media
     {
         public double X { get; set; }
         public double Y { get; set; }
-        public override Point Transform(Point point) { return new Point(point.X + X, point.Y + Y); }
+
+        public override Point Transform(Point point)
+        {
+            return new Point(point.X + X, point.Y + Y);
+        }
     }
 
     public class ScaleTransform : Transform
     {
-        public double ScaleX { get; set; } = 1;
-        public double ScaleY { get; set; } = 1;
-        public override Point Transform(Point point) { return new Point(point.X * ScaleX, point.Y * ScaleY); }
+        public ScaleTransform()
+        {
+            ScaleX = 1;
+            ScaleY = 1;
+        }
+
+        public double ScaleX { get; set; }
+        public double ScaleY { get; set; }
+
+        public override Point Transform(Point point)
+        {
+            return new Point(point.X * ScaleX, point.Y * ScaleY);
+        }
     }
 }
 
@@ -98,13 +120,22 @@ namespace System.Windows.Media.Animation
     [ContentProperty("KeyFrames")]
     public class DoubleAnimationUsingKeyFrames : Timeline
     {
-        public List<DoubleKeyFrame> KeyFrames { get; } = new List<DoubleKeyFrame>();
+        readonly List<DoubleKeyFrame> keyFrames = new List<DoubleKeyFrame>();
+
+        public List<DoubleKeyFrame> KeyFrames { get { return keyFrames; } }
     }
 
+    /// <summary>
+    /// RTLTextBox.xaml's cursor blinks Forever; a storyboard here jumps to its end, so the value is
+    /// only read.
+    /// </summary>
     [TypeConverter(typeof(TextConverter<RepeatBehavior>))]
     public struct RepeatBehavior
     {
-        internal static RepeatBehavior Parse(string text) { return new RepeatBehavior(); }
+        internal static RepeatBehavior Parse(string text)
+        {
+            return new RepeatBehavior();
+        }
     }
 
     /// <summary>
@@ -114,15 +145,23 @@ namespace System.Windows.Media.Animation
     [ContentProperty("Children")]
     public class Storyboard : Timeline
     {
+        readonly List<Timeline> children = new List<Timeline>();
         Dictionary<Tuple<object, PropertyInfo>, object> baseValues;
 
-        public List<Timeline> Children { get; } = new List<Timeline>();
+        public List<Timeline> Children { get { return children; } }
         public RepeatBehavior RepeatBehavior { get; set; }
 
         public event EventHandler Completed;
 
-        public static void SetTargetName(Timeline element, string name) { element.TargetName = name; }
-        public static void SetTargetProperty(Timeline element, string path) { element.TargetProperty = path; }
+        public static void SetTargetName(Timeline element, string name)
+        {
+            element.TargetName = name;
+        }
+
+        public static void SetTargetProperty(Timeline element, string path)
+        {
+            element.TargetProperty = path;
+        }
 
         public void Begin()
         {
@@ -137,7 +176,11 @@ namespace System.Windows.Media.Animation
                     baseValues[Tuple.Create(target, property)] = property.GetValue(target);
                 property.SetValue(target, animation.KeyFrames.Last().Value);
             }
-            Dispatcher.BeginInvoke(() => { if (Completed != null) Completed(this, EventArgs.Empty); });
+            Dispatcher.BeginInvoke(() =>
+            {
+                if (Completed != null)
+                    Completed(this, EventArgs.Empty);
+            });
         }
 
         public void Stop()

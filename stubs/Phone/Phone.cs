@@ -17,24 +17,21 @@ namespace Microsoft.Phone.Controls
 {
     public enum PageOrientation
     {
-        None = 0,
         Portrait = 1,
-        Landscape = 2,
-        PortraitUp = 5,
-        PortraitDown = 9,
         LandscapeLeft = 18,
         LandscapeRight = 34
     }
 
-    public class OrientationChangedEventArgs : EventArgs
-    {
-        public OrientationChangedEventArgs(PageOrientation orientation) { Orientation = orientation; }
-        public PageOrientation Orientation { get; private set; }
-    }
+    public class OrientationChangedEventArgs : EventArgs { }
 
     public class PhoneApplicationPage : UserControl
     {
-        public PageOrientation Orientation { get; set; } = PageOrientation.Portrait;
+        public PhoneApplicationPage()
+        {
+            Orientation = PageOrientation.Portrait;
+        }
+
+        public PageOrientation Orientation { get; set; }
         public NavigationService NavigationService { get; internal set; }
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
@@ -52,7 +49,10 @@ namespace Microsoft.Phone.Controls
     {
         internal static PhoneApplicationFrame Current;
 
-        public PhoneApplicationFrame() { Current = this; }
+        public PhoneApplicationFrame()
+        {
+            Current = this;
+        }
 
         public event NavigatedEventHandler Navigated;
         public event NavigationFailedEventHandler NavigationFailed;
@@ -61,9 +61,10 @@ namespace Microsoft.Phone.Controls
         public bool Navigate(Uri source)
         {
             Assembly app = Application.Current.GetType().Assembly;
+            XName classAttribute = XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml");
             string className;
             using (Stream xaml = app.GetManifestResourceStream(source.OriginalString.TrimStart('/')))
-                className = (string)XDocument.Load(xaml).Root.Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml"));
+                className = (string)XDocument.Load(xaml).Root.Attribute(classAttribute);
             PhoneApplicationPage page = (PhoneApplicationPage)Activator.CreateInstance(app.GetType(className));
             page.NavigationService = new NavigationService(this);
             Content = page;
@@ -74,8 +75,7 @@ namespace Microsoft.Phone.Controls
 
         internal void GoBack()
         {
-            if (PhoneApplicationService.Current != null)
-                PhoneApplicationService.Current.End();
+            PhoneApplicationService.Current.End();
         }
     }
 }
@@ -91,7 +91,10 @@ namespace Microsoft.Phone.Shell
 
     public class PhoneApplicationService
     {
-        public PhoneApplicationService() { Current = this; }
+        public PhoneApplicationService()
+        {
+            Current = this;
+        }
 
         public static PhoneApplicationService Current { get; private set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
@@ -112,8 +115,6 @@ namespace Microsoft.Phone.Shell
 
         internal void End()
         {
-            if (Ended)
-                return;
             Ended = true;
             if (Closing != null)
                 Closing(this, new ClosingEventArgs());

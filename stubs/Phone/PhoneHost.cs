@@ -20,7 +20,10 @@ namespace Microsoft.Phone
 {
     public static class PhoneHost
     {
-        public static PhoneApplicationPage Page { get { return (PhoneApplicationPage)PhoneApplicationFrame.Current.Content; } }
+        public static PhoneApplicationPage Page
+        {
+            get { return (PhoneApplicationPage)PhoneApplicationFrame.Current.Content; }
+        }
 
         public static bool Ended { get { return PhoneApplicationService.Current.Ended; } }
 
@@ -117,25 +120,42 @@ namespace Microsoft.Phone
                     continue;
                 output.WriteLine("> " + line);
                 bool done = false;
-                int code, hold = 0;
                 try
                 {
-                    if (words[0] == "tap" && words.Length == 2)
-                        done = Tap(words[1]);
-                    else if (words[0] == "key" && words.Length >= 2 && words.Length <= 3 && int.TryParse(words[1], out code) && (words.Length == 2 || int.TryParse(words[2], out hold)))
-                        done = Key(code, hold);
-                    else if (words[0] == "back" && words.Length == 1)
-                    {
-                        Back();
-                        done = true;
-                    }
+                    done = Command(words);
                     RunDispatcher(150);
                 }
-                catch (Exception ex) when (Application.Current.RaiseUnhandledException(ex))
+                catch (Exception)
                 {
+                    // What the app leaves unhandled ends the launcher, as it ends the app on the phone.
+                    if (!Application.Current.RaiseUnhandledException())
+                        throw;
                 }
-                output.Write(!done ? "nothing to touch for that: use tap NAME, key CODE [MS] or back\n" : Ended ? "the app has ended\n" : Screen());
+                if (!done)
+                    output.Write("nothing to touch for that: use tap NAME, key CODE [MS] or back\n");
+                else if (Ended)
+                    output.Write("the app has ended\n");
+                else
+                    output.Write(Screen());
             }
+        }
+
+        /// <summary>Carries out tap NAME, key CODE [MS] or back; false if there is nothing to touch for it.</summary>
+        static bool Command(string[] words)
+        {
+            if (words[0] == "tap" && words.Length == 2)
+                return Tap(words[1]);
+            int code;
+            int hold = 0;
+            bool holdRead = words.Length == 2 || (words.Length == 3 && int.TryParse(words[2], out hold));
+            if (words[0] == "key" && holdRead && int.TryParse(words[1], out code))
+                return Key(code, hold);
+            if (words[0] == "back" && words.Length == 1)
+            {
+                Back();
+                return true;
+            }
+            return false;
         }
 
         static Point JustInside(UIElement element)
@@ -168,7 +188,9 @@ namespace Microsoft.Phone
 
         static bool HasCode(object model, int code)
         {
-            System.Reflection.PropertyInfo property = model == null ? null : model.GetType().GetProperty("PlatformkeyCode");
+            if (model == null)
+                return false;
+            System.Reflection.PropertyInfo property = model.GetType().GetProperty("PlatformkeyCode");
             return property != null && (int)property.GetValue(model) == code;
         }
 
@@ -181,7 +203,8 @@ namespace Microsoft.Phone
             if (framework != null && framework.Name != null)
             {
                 Point at = element.Offset;
-                line.AppendFormat(" {0} {1} at {2},{3} size {4}x{5}", framework.Name, element.GetType().Name, at.X, at.Y, framework.ActualWidth, framework.ActualHeight);
+                line.AppendFormat(" {0} {1} at {2},{3} size {4}x{5}", framework.Name, element.GetType().Name,
+                    at.X, at.Y, framework.ActualWidth, framework.ActualHeight);
             }
             TextBlock block = element as TextBlock;
             if (block != null && !string.IsNullOrEmpty(block.Text))

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -30,27 +31,35 @@ namespace System.Windows
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
 
     public enum Visibility { Visible, Collapsed }
-    public enum TextAlignment { Center, Left, Right, Justify }
+    public enum TextAlignment { Left, Right }
     public enum TextWrapping { Wrap, NoWrap }
-    public enum HorizontalAlignment { Left, Center, Right, Stretch }
-    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum HorizontalAlignment { Center }
+    public enum VerticalAlignment { Top, Bottom }
 
     public struct Point
     {
-        public Point(double x, double y) : this() { X = x; Y = y; }
+        public Point(double x, double y) : this()
+        {
+            X = x;
+            Y = y;
+        }
+
         public double X { get; set; }
         public double Y { get; set; }
     }
 
+    /// <summary>Read from XAML and set by the boxes; nothing is drawn, so it holds no lengths.</summary>
     [TypeConverter(typeof(TextConverter<Thickness>))]
     public struct Thickness
     {
-        public Thickness(double uniformLength) : this() { Left = Top = Right = Bottom = uniformLength; }
-        public double Left { get; set; }
-        public double Top { get; set; }
-        public double Right { get; set; }
-        public double Bottom { get; set; }
-        internal static Thickness Parse(string text) { return new Thickness(double.Parse(text, Globalization.CultureInfo.InvariantCulture)); }
+        public Thickness(double uniformLength)
+        {
+        }
+
+        internal static Thickness Parse(string text)
+        {
+            return new Thickness(double.Parse(text, CultureInfo.InvariantCulture));
+        }
     }
 
     public class RoutedEventArgs : EventArgs { }
@@ -59,15 +68,32 @@ namespace System.Windows
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(object newValue) { NewValue = newValue; }
+        internal DependencyPropertyChangedEventArgs(object newValue)
+        {
+            NewValue = newValue;
+        }
+
         public object NewValue { get; private set; }
     }
 
     public class PropertyMetadata
     {
-        public PropertyMetadata(object defaultValue) { DefaultValue = defaultValue; }
-        public PropertyMetadata(PropertyChangedCallback propertyChangedCallback) { Callback = propertyChangedCallback; }
-        public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback) { DefaultValue = defaultValue; Callback = propertyChangedCallback; }
+        public PropertyMetadata(object defaultValue)
+        {
+            DefaultValue = defaultValue;
+        }
+
+        public PropertyMetadata(PropertyChangedCallback propertyChangedCallback)
+        {
+            Callback = propertyChangedCallback;
+        }
+
+        public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback)
+        {
+            DefaultValue = defaultValue;
+            Callback = propertyChangedCallback;
+        }
+
         internal object DefaultValue { get; private set; }
         internal PropertyChangedCallback Callback { get; private set; }
     }
@@ -78,15 +104,20 @@ namespace System.Windows
         internal object DefaultValue;
         internal PropertyChangedCallback Callback;
 
-        public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
+        /// <summary>Without metadata or a default value, the default is the property type's own.</summary>
+        public static DependencyProperty Register(string name, Type propertyType, Type ownerType,
+            PropertyMetadata typeMetadata)
         {
             object typeDefault = propertyType.IsValueType ? Activator.CreateInstance(propertyType) : null;
-            return new DependencyProperty
+            DependencyProperty property = new DependencyProperty();
+            property.Name = name;
+            property.DefaultValue = typeDefault;
+            if (typeMetadata != null)
             {
-                Name = name,
-                DefaultValue = typeMetadata == null || typeMetadata.DefaultValue == null ? typeDefault : typeMetadata.DefaultValue,
-                Callback = typeMetadata == null ? null : typeMetadata.Callback
-            };
+                property.DefaultValue = typeMetadata.DefaultValue ?? typeDefault;
+                property.Callback = typeMetadata.Callback;
+            }
+            return property;
         }
     }
 
@@ -125,7 +156,10 @@ namespace System.Windows
                 ValueChanged(dp.Name);
         }
 
-        internal virtual object InheritedDataContext { get { return Parent == null ? null : Parent.InheritedDataContext; } }
+        internal virtual object InheritedDataContext
+        {
+            get { return Parent == null ? null : Parent.InheritedDataContext; }
+        }
 
         internal void Adopt(DependencyObject kid)
         {
@@ -154,8 +188,10 @@ namespace System.Windows
         internal object FindInScope(string name)
         {
             for (DependencyObject d = this; d != null; d = d.Parent)
+            {
                 if (d.Scope != null)
                     return d.Scope.FindName(name);
+            }
             return null;
         }
     }
@@ -164,13 +200,24 @@ namespace System.Windows
     {
         Transform renderTransform;
 
-        public double Opacity { get; set; } = 1;
-        public bool IsEnabled { get; set; } = true;
+        public UIElement()
+        {
+            Opacity = 1;
+            IsEnabled = true;
+        }
+
+        public double Opacity { get; set; }
+        public bool IsEnabled { get; set; }
 
         public Transform RenderTransform
         {
             get { return renderTransform; }
-            set { Drop(renderTransform); renderTransform = value; Adopt(value); }
+            set
+            {
+                Drop(renderTransform);
+                renderTransform = value;
+                Adopt(value);
+            }
         }
 
         public event MouseEventHandler MouseEnter;
@@ -235,9 +282,23 @@ namespace System.Windows
             }
         }
 
-        internal void RaiseMouseEnter(MouseEventArgs e) { if (MouseEnter != null) MouseEnter(this, e); }
-        internal void RaiseMouseLeave(MouseEventArgs e) { if (MouseLeave != null) MouseLeave(this, e); }
-        internal void RaiseGotFocus() { if (GotFocus != null) GotFocus(this, new RoutedEventArgs()); }
+        internal void RaiseMouseEnter(MouseEventArgs e)
+        {
+            if (MouseEnter != null)
+                MouseEnter(this, e);
+        }
+
+        internal void RaiseMouseLeave(MouseEventArgs e)
+        {
+            if (MouseLeave != null)
+                MouseLeave(this, e);
+        }
+
+        internal void RaiseGotFocus()
+        {
+            if (GotFocus != null)
+                GotFocus(this, new RoutedEventArgs());
+        }
 
         /// <summary>Raises a button event here, then on each parent, until a handler handles it.</summary>
         internal void RaiseBubbling(MouseButtonEventArgs e, bool down)
@@ -258,25 +319,45 @@ namespace System.Windows
         double height = double.NaN;
         object dataContext;
         bool hasDataContext;
+        readonly ResourceDictionary resources = new ResourceDictionary();
+
+        public FrameworkElement()
+        {
+            MaxWidth = double.PositiveInfinity;
+        }
 
         public string Name { get; set; }
-        public double MaxWidth { get; set; } = double.PositiveInfinity;
+        public double MaxWidth { get; set; }
         public double MinHeight { get; set; }
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
-        public ResourceDictionary Resources { get; } = new ResourceDictionary();
+        public ResourceDictionary Resources { get { return resources; } }
 
         public double Width
         {
             get { return width; }
-            set { if (!width.Equals(value)) { width = value; RaiseSizeChanged(); } }
+            set
+            {
+                if (!width.Equals(value))
+                {
+                    width = value;
+                    RaiseSizeChanged();
+                }
+            }
         }
 
         public double Height
         {
             get { return height; }
-            set { if (!height.Equals(value)) { height = value; RaiseSizeChanged(); } }
+            set
+            {
+                if (!height.Equals(value))
+                {
+                    height = value;
+                    RaiseSizeChanged();
+                }
+            }
         }
 
         public virtual double ActualWidth { get { return double.IsNaN(Width) ? 0 : Width; } }
@@ -286,33 +367,55 @@ namespace System.Windows
         public object DataContext
         {
             get { return InheritedDataContext; }
-            set { dataContext = value; hasDataContext = true; Refresh(); }
+            set
+            {
+                dataContext = value;
+                hasDataContext = true;
+                Refresh();
+            }
         }
 
-        internal override object InheritedDataContext { get { return hasDataContext ? dataContext : base.InheritedDataContext; } }
+        internal override object InheritedDataContext
+        {
+            get { return hasDataContext ? dataContext : base.InheritedDataContext; }
+        }
 
         public event RoutedEventHandler Loaded;
         public event SizeChangedEventHandler SizeChanged;
 
-        public object FindName(string name) { return FindInScope(name); }
+        public object FindName(string name)
+        {
+            return FindInScope(name);
+        }
 
-        public virtual void OnApplyTemplate() { }
+        public virtual void OnApplyTemplate()
+        {
+        }
 
-        internal void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs()); }
+        internal void RaiseLoaded()
+        {
+            if (Loaded != null)
+                Loaded(this, new RoutedEventArgs());
+        }
 
-        void RaiseSizeChanged() { if (SizeChanged != null) SizeChanged(this, new SizeChangedEventArgs()); }
+        void RaiseSizeChanged()
+        {
+            if (SizeChanged != null)
+                SizeChanged(this, new SizeChangedEventArgs());
+        }
     }
 
     /// <summary>An entry that XAML names with x:Name alone is kept under itself.</summary>
     public class ResourceDictionary : Dictionary<object, object>
     {
-        public new void Add(object key, object value) { base.Add(key ?? value, value); }
+        public new void Add(object key, object value)
+        {
+            base.Add(key ?? value, value);
+        }
     }
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex, bool handled) { ExceptionObject = ex; Handled = handled; }
-        public Exception ExceptionObject { get; set; }
         public bool Handled { get; set; }
     }
 
@@ -323,13 +426,19 @@ namespace System.Windows
 
     public class SilverlightHost
     {
-        public Settings Settings { get; } = new Settings();
+        readonly Settings settings = new Settings();
+
+        public Settings Settings { get { return settings; } }
     }
 
     public class Application
     {
         /// <summary>The theme that the host is asked for; dark unless set.</summary>
         internal static bool LightTheme;
+
+        readonly ResourceDictionary resources = new ResourceDictionary();
+        readonly SilverlightHost host = new SilverlightHost();
+        readonly List<object> applicationLifetimeObjects = new List<object>();
 
         public Application()
         {
@@ -342,10 +451,10 @@ namespace System.Windows
         }
 
         public static Application Current { get; private set; }
-        public ResourceDictionary Resources { get; } = new ResourceDictionary();
+        public ResourceDictionary Resources { get { return resources; } }
         public UIElement RootVisual { get; set; }
-        public SilverlightHost Host { get; } = new SilverlightHost();
-        public List<object> ApplicationLifetimeObjects { get; } = new List<object>();
+        public SilverlightHost Host { get { return host; } }
+        public List<object> ApplicationLifetimeObjects { get { return applicationLifetimeObjects; } }
 
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
@@ -355,9 +464,9 @@ namespace System.Windows
             Xaml.Load(component, resourceLocator.OriginalString);
         }
 
-        internal bool RaiseUnhandledException(Exception ex)
+        internal bool RaiseUnhandledException()
         {
-            ApplicationUnhandledExceptionEventArgs e = new ApplicationUnhandledExceptionEventArgs(ex, false);
+            ApplicationUnhandledExceptionEventArgs e = new ApplicationUnhandledExceptionEventArgs();
             if (UnhandledException != null)
                 UnhandledException(this, e);
             return e.Handled;

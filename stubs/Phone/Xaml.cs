@@ -20,16 +20,29 @@ namespace System.Windows
 
         class NameScope : Dictionary<string, object>, INameScope
         {
-            public object FindName(string name) { object found; return TryGetValue(name, out found) ? found : null; }
-            public void RegisterName(string name, object scopedElement) { this[name] = scopedElement; }
-            public void UnregisterName(string name) { Remove(name); }
+            public object FindName(string name)
+            {
+                object found;
+                return TryGetValue(name, out found) ? found : null;
+            }
+
+            public void RegisterName(string name, object scopedElement)
+            {
+                this[name] = scopedElement;
+            }
+
+            public void UnregisterName(string name)
+            {
+                Remove(name);
+            }
         }
 
         /// <summary>Reads "/Assembly;component/Name.xaml" onto the component.</summary>
         internal static void Load(object component, string uri)
         {
             string[] parts = uri.TrimStart('/').Split(new[] { ";component/" }, StringSplitOptions.None);
-            Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == parts[0]) ?? Assembly.Load(parts[0]);
+            Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == parts[0])
+                ?? Assembly.Load(parts[0]);
             NameScope scope = new NameScope();
             using (Stream stream = assembly.GetManifestResourceStream(parts[1]))
             using (XamlXmlReader reader = new XamlXmlReader(stream, Context))
@@ -53,8 +66,10 @@ namespace System.Windows
     /// <summary>{StaticResource Key}: the XAML root's resources first, then the application's.</summary>
     public class StaticResourceExtension : MarkupExtension
     {
-        public StaticResourceExtension() { }
-        public StaticResourceExtension(object resourceKey) { ResourceKey = resourceKey; }
+        public StaticResourceExtension(object resourceKey)
+        {
+            ResourceKey = resourceKey;
+        }
 
         [ConstructorArgument("resourceKey")]
         public object ResourceKey { get; set; }
@@ -73,11 +88,15 @@ namespace System.Windows
     /// <summary>Reads a value of T from its XAML text with T's own Parse.</summary>
     public class TextConverter<T> : TypeConverter
     {
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) { return sourceType == typeof(string); }
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string);
+        }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            return typeof(T).GetMethod("Parse", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { value });
+            MethodInfo parse = typeof(T).GetMethod("Parse", BindingFlags.Static | BindingFlags.NonPublic);
+            return parse.Invoke(null, new[] { value });
         }
     }
 }

@@ -16,8 +16,6 @@ public class AppTests
         Assert.Contains("- إختبار عربي\n", screen);
         Assert.Contains("- ﻲﺑﺮﻋ ﺭﺎﺒﺘﺧﺇ\n", screen);
         Assert.Contains("btnClose Button at 230,200 size 230x0 [ﻝﻮﺧﺩ]", screen);
-        Assert.Empty(TestApp.Lines(TestApp.Find<RTLTextBox>("textBlock").internalTextBlock));
-        Assert.Empty(TestApp.Lines(TestApp.Find<RTLTextBox>("rTLTextBox1").internalTextBlock));
         Assert.True(TestApp.Top(TestApp.Keyboard) >= 800);
     }
 

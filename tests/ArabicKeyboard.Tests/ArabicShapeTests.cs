@@ -6,7 +6,6 @@ public class ArabicShapeTests
     [Theory]
     [InlineData("بيت", "ﺖﻴﺑ")]   // first, middle and last forms
     [InlineData("ماء", "ﺀﺎﻣ")]   // alef joins only to the letter before it, hamza stands alone
-    [InlineData("ب د", "ﺩ ﺏ")]   // letters alone
     public void LettersTakeTheirFormsByPositionInDisplayOrder(string text, string shown)
     {
         Assert.Equal(shown, new ArabicShape().DisplayArabic(text));

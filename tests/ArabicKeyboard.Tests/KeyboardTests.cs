@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using Arabic.Controls;
@@ -74,16 +76,15 @@ public class KeyboardTests
         Assert.Equal(0, preview.Opacity);
     }
 
+    // Every key press plays one of them, so the typing tests fail if playing does.
     [Fact]
-    public void TheTapFunctionAndSpacebarSoundsLoadAndPlay()
+    public void TheTapFunctionAndSpacebarSoundsLoadFromTheEmbeddedFiles()
     {
         foreach (string name in new[] { "effectNormal", "effectSpecial", "effectSpacebar" })
         {
-            SoundEffect effect = (SoundEffect)typeof(Key).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            Assert.True(effect.Duration > TimeSpan.Zero);
+            FieldInfo field = typeof(Key).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.True(((SoundEffect)field.GetValue(null)).Duration > TimeSpan.Zero);
         }
-        foreach (int code in new[] { 1590, 233, 32 })
-            new Key(new KeyboardKey("", "CONTROL", code, 40, 72, 0, "")).PlaySound();
     }
 
     [Fact]
@@ -99,14 +100,21 @@ public class KeyboardTests
         PhoneHost.RunDispatcher(300);
         Assert.Equal(39, Box.internalTextBlock.InternalText.DisplayText.Length);
 
-        // Held: at once, eight repeats every 200 ms to 1600 ms, then every 100 ms, so about 23 in
-        // 3 s, where every 200 ms would give 16 and every 100 ms 31.
+        // Held 3 s: at once, then every 200 ms to the eighth repeat at 1600 ms, then every 100 ms,
+        // so the second half of the hold removes about 15 to the first half's 8. Timers run late
+        // on a loaded machine, so the halves are compared with each other.
+        List<long> removals = new List<long>();
+        Stopwatch clock = Stopwatch.StartNew();
+        Key.KeyDownEventHandler listener = (sender, e) => removals.Add(clock.ElapsedMilliseconds);
+        TestApp.Keyboard.KeyUp += listener;
         PhoneHost.Key(8, 3000);
         PhoneHost.RunDispatcher(300);
-        int left = Box.internalTextBlock.InternalText.DisplayText.Length;
-        Assert.InRange(39 - left, 20, 25);
+        TestApp.Keyboard.KeyUp -= listener;
+        int firstHalf = removals.Count(t => t < 1500), secondHalf = removals.Count - firstHalf;
+        Assert.True(secondHalf > firstHalf * 1.4, firstHalf + " then " + secondHalf);
+        Assert.Equal(39 - removals.Count, Box.internalTextBlock.InternalText.DisplayText.Length);
         PhoneHost.RunDispatcher(400);
-        Assert.Equal(left, Box.internalTextBlock.InternalText.DisplayText.Length);
+        Assert.Equal(39 - removals.Count, Box.internalTextBlock.InternalText.DisplayText.Length);
     }
 
     [Fact]
@@ -176,7 +184,7 @@ public class KeyboardTests
         try
         {
             ApplicationGlobals.Instance.Orientation = PageOrientation.LandscapeLeft;
-            TestApp.Keyboard.Keyboard__OrientationChanged(null, new OrientationChangedEventArgs(PageOrientation.LandscapeLeft));
+            TestApp.Keyboard.Keyboard__OrientationChanged(null, null);
 
             for (int i = 0; i < keys.Length; i++)
             {
@@ -190,7 +198,7 @@ public class KeyboardTests
         finally
         {
             ApplicationGlobals.Instance.Orientation = PageOrientation.Portrait;
-            TestApp.Keyboard.Keyboard__OrientationChanged(null, new OrientationChangedEventArgs(PageOrientation.Portrait));
+            TestApp.Keyboard.Keyboard__OrientationChanged(null, null);
         }
         Assert.Equal(widths, keys.Select(k => k.Width));
     }

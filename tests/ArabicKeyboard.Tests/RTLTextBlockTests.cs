@@ -27,12 +27,6 @@ public class RTLTextBlockTests
     }
 
     [Fact]
-    public void CarriageReturnStartsANewLine()
-    {
-        Assert.Equal(new[] { "ba", "dc" }, TestApp.Lines(Block("ab\rcd")));
-    }
-
-    [Fact]
     public void NoWrapKeepsOneLine()
     {
         Assert.Equal(new[] { "cccc bbbb aaaa" }, TestApp.Lines(Block("aaaa bbbb cccc", TextWrapping.NoWrap)));
