@@ -109,15 +109,14 @@ namespace System.Windows
             PropertyMetadata typeMetadata)
         {
             object typeDefault = propertyType.IsValueType ? Activator.CreateInstance(propertyType) : null;
-            DependencyProperty property = new DependencyProperty();
-            property.Name = name;
-            property.DefaultValue = typeDefault;
-            if (typeMetadata != null)
+            return new DependencyProperty
             {
-                property.DefaultValue = typeMetadata.DefaultValue ?? typeDefault;
-                property.Callback = typeMetadata.Callback;
-            }
-            return property;
+                Name = name,
+                DefaultValue = typeMetadata == null || typeMetadata.DefaultValue == null
+                    ? typeDefault
+                    : typeMetadata.DefaultValue,
+                Callback = typeMetadata == null ? null : typeMetadata.Callback
+            };
         }
     }
 
