@@ -74,6 +74,15 @@ namespace Arabic.Controls
         /// </summary>
         private int backspaceInvokeCount;
         private Timer backspaceTimer;
+        /// <summary>
+        /// Guards backspaceTimer, which a release on the UI thread and the timer's own ticks both
+        /// dispose and null.
+        /// </summary>
+        private readonly Object backspaceTimerLock = new Object();
+        /// <summary>
+        /// The one-shot preview hide, held so it is not collected before it fires.
+        /// </summary>
+        private Timer timerHide;
 
         /// <summary>
         /// Row panels per layout id, built lazily by InitializeLayout and reused on every switch so
@@ -222,7 +231,7 @@ namespace Arabic.Controls
                 {
                     // The second null check inside the lock keeps two callers that both passed the
                     // outer check from disposing the timer twice.
-                    lock (backspaceTimer)
+                    lock (backspaceTimerLock)
                     {
                         if (backspaceTimer != null)
                         {
@@ -253,15 +262,21 @@ namespace Arabic.Controls
             // ms, switches to 100 ms for the rest of the hold.
             if (backspaceInvokeCount > 7)
             {
-                backspaceTimer.Change(100, 100);
+                // A release may have disposed the timer since this tick began.
+                lock (backspaceTimerLock)
+                {
+                    if (backspaceTimer != null)
+                        backspaceTimer.Change(100, 100);
+                }
             }
 
             Key downKey = args[0] as Key;
             
             // This runs on a thread-pool thread, so the click sound and the repeated KeyUp event
-            // are posted to the UI thread.
-            Dispatcher.BeginInvoke(() => { downKey.PlaySound(); });
-            Dispatcher.BeginInvoke(() => { KeyUp(downKey, eventargs); });
+            // are posted to the UI thread; a tick still queued there when backspace is released
+            // does neither.
+            Dispatcher.BeginInvoke(() => { if (isBackspaceOn) downKey.PlaySound(); });
+            Dispatcher.BeginInvoke(() => { if (isBackspaceOn) KeyUp(downKey, eventargs); });
             
         }
 
@@ -324,7 +339,7 @@ namespace Arabic.Controls
             
             isSomeKeyOn = false;
 
-            Timer timerHide = new Timer(new TimerCallback(HideBigKey), null, 50, Timeout.Infinite);  
+            timerHide = new Timer(new TimerCallback(HideBigKey), null, 50, Timeout.Infinite);
 
             if (e != null)
             {
@@ -440,6 +455,7 @@ namespace Arabic.Controls
             }
             catch (Exception)
             {
+                throw;
             }
 
         }

@@ -1,10 +1,10 @@
 /*
  * Shows right-to-left text as a stack of one-line TextBlocks, reversing each line's characters so
- * it reads right to left. Setting Text stores the string and calls ResetTextData, which either
- * puts the whole reversed string on one line or wraps it word by word, measuring each candidate
- * line through ActualWidth against MaxLineWidth. Lines are reused between layouts: textBlocks and
- * the stack panel's children stay index-aligned, and currentTextBlockIdx marks the last line in
- * use, with -1 meaning none.
+ * it reads right to left; left-to-right lines are kept as they are. Setting Text stores the string
+ * and calls ResetTextData, which either puts the whole string on one line or wraps it word by word,
+ * measuring each candidate line through ActualWidth against MaxLineWidth. Lines are reused between
+ * layouts: textBlocks and the stack panel's children stay index-aligned, and currentTextBlockIdx
+ * marks the last line in use, with -1 meaning none.
  */
 using System;
 using System.Windows;
@@ -165,7 +165,7 @@ namespace Arabic.Controls
 
             AddTextBlock();
             
-            string reversedText = StringHelper.ReverseString(text);
+            string reversedText = this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(text) : text;
             
             CurrentTextBlock.Text = reversedText;
         }
@@ -222,7 +222,7 @@ namespace Arabic.Controls
                     // A new line is started here anyway, and a dropped word with a carriage return
                     // carries it again when it is read next.
                     hasNewLineTrailer = false;
-                    string reversedText = StringHelper.ReverseString(builder.ToString());
+                    string reversedText = this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(builder.ToString()) : builder.ToString();
                     
                     CurrentTextBlock.Text = reversedText;
 

@@ -33,7 +33,8 @@ namespace Arabic.Controls
                 double amount = 0;
                 // The parameter is parsed from its string form: a value of 480 with the parameter
                 // "12" gives 468. A missing or non-numeric parameter returns the value unchanged.
-                if (double.TryParse(parameter.ToString(), out amount))
+                // It is read in the culture that the binding passes, not the thread's.
+                if (double.TryParse(parameter.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out amount))
                 {
                     return size - amount;
                 }

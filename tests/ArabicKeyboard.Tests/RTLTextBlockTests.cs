@@ -32,6 +32,16 @@ public class RTLTextBlockTests
         Assert.Equal(new[] { "cccc bbbb aaaa" }, TestApp.Lines(Block("aaaa bbbb cccc", TextWrapping.NoWrap)));
     }
 
+    [Theory]
+    [InlineData(TextWrapping.Wrap, new[] { "abcd efgh", "ijkl" })]
+    [InlineData(TextWrapping.NoWrap, new[] { "abcd efgh ijkl" })]
+    public void LeftToRightLinesAreNotReversed(TextWrapping wrapping, string[] lines)
+    {
+        RTLTextBlock block = new RTLTextBlock { Width = 100, TextWrapping = wrapping, FlowDirection = Arabic.Utils.FlowDirection.LeftToRight };
+        block.Text = "abcd efgh ijkl";
+        Assert.Equal(lines, TestApp.Lines(block));
+    }
+
     [Fact]
     public void AFlowDirectionChangeRealignsTheLines()
     {
