@@ -47,6 +47,9 @@ namespace PhoneApp1 {
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded comes again each time the page is shown; the page is set up only the first time.
+            if (crAr != null)
+                return;
             keyboard.InitializeKeyboard();
             keyboard.KeyboardHide += new EventHandler(keyboard_KeyboardHide);
             keyboard.KeyboardShow += new EventHandler(keyboard_KeyboardShow);
@@ -82,7 +85,13 @@ namespace PhoneApp1 {
                 e.Cancel = true;
                 keyboard.Dismiss();
             }
-            else NavigationService.GoBack();
+            else if (NavigationService.CanGoBack)
+            {
+                // Cancelled, so the phone does not go back a second time; on the first page the
+                // back key is left to the phone, which ends the app.
+                e.Cancel = true;
+                NavigationService.GoBack();
+            }
         }
 
 

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
-using Microsoft.Phone.Controls;
 using Portable.Xaml;
 using Portable.Xaml.Markup;
 
@@ -155,17 +154,16 @@ namespace System.Windows.Navigation
 
     public class NavigationService
     {
-        readonly PhoneApplicationFrame frame;
-
-        internal NavigationService(PhoneApplicationFrame frame)
+        /// <summary>The frame keeps no history, so there is never a page to go back to.</summary>
+        public bool CanGoBack
         {
-            this.frame = frame;
+            get { return false; }
         }
 
-        /// <summary>There is one page and nothing to go back to, so this ends the app.</summary>
+        /// <summary>With nothing to go back to this throws, as on the phone.</summary>
         public void GoBack()
         {
-            frame.GoBack();
+            throw new InvalidOperationException("There is no page to go back to.");
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Microsoft.Phone.Controls
             using (Stream xaml = app.GetManifestResourceStream(source.OriginalString.TrimStart('/')))
                 className = (string)XDocument.Load(xaml).Root.Attribute(classAttribute);
             PhoneApplicationPage page = (PhoneApplicationPage)Activator.CreateInstance(app.GetType(className));
-            page.NavigationService = new NavigationService(this);
+            page.NavigationService = new NavigationService();
             Content = page;
             if (Navigated != null)
                 Navigated(this, new NavigationEventArgs());
