@@ -6,6 +6,8 @@ public class ArabicShapeTests
     [Theory]
     [InlineData("بيت", "ﺖﻴﺑ")]   // first, middle and last forms
     [InlineData("ماء", "ﺀﺎﻣ")]   // alef joins only to the letter before it, hamza stands alone
+    [InlineData("بئر", "ﺮﺌﺑ")]   // yeh with hamza joins on both sides
+    [InlineData("شيء", "ﺀﻲﺷ")]   // nothing joins to hamza, so the yeh before it ends
     public void LettersTakeTheirFormsByPositionInDisplayOrder(string text, string shown)
     {
         Assert.Equal(shown, new ArabicShape().DisplayArabic(text));
