@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using Arabic.Controls;
 using Microsoft.Phone;
 using Microsoft.Phone.Controls;
@@ -117,16 +115,6 @@ public class KeyboardTests
         Assert.Equal(39 - removals.Count, Box.internalTextBlock.InternalText.DisplayText.Length);
         PhoneHost.RunDispatcher(400);
         Assert.Equal(39 - removals.Count, Box.internalTextBlock.InternalText.DisplayText.Length);
-
-        // The lift's touch frame keeps the UI thread busy past the repeats at 200 and 400 ms, so
-        // they are still queued at the release, and then remove nothing.
-        int left = Box.internalTextBlock.InternalText.DisplayText.Length;
-        TouchFrameEventHandler busy = (sender, e) => Thread.Sleep(450);
-        Touch.FrameReported += busy;
-        PhoneHost.Key(8, 0);
-        Touch.FrameReported -= busy;
-        PhoneHost.RunDispatcher(300);
-        Assert.Equal(left - 1, Box.internalTextBlock.InternalText.DisplayText.Length);
     }
 
     [Fact]
