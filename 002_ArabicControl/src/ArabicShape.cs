@@ -12,15 +12,15 @@ namespace Arabic.Controls
         const int N_DISTINCT_CHARACTERS = 36;
         string str;
         string Pstr;
-        char[,] a;
-        char[] theSet1;
-        char[] theSet2;
+        char[,] letterForms;
+        char[] dualJoiningLetters;
+        char[] rightJoiningLetters;
         
         public ArabicShape()
         {
-            theSet1 = new char[] { 'ج', 'ح', 'خ', 'ه', 'ع', 'غ', 'ف', 'ق', 'ث', 'ص', 'ض', 'ط', 'ك', 'م', 'ن', 'ت', 'ل', 'ب', 'ي', 'س', 'ش', 'ظ', 'ئ' };
-            theSet2 = new char[] { 'ا', 'أ', 'إ', 'آ', 'د', 'ذ', 'ر', 'ز', 'و', 'ؤ', 'ة', 'ى', 'ژ' };
-            a = new char[,] { { 'ذ', 'ﺬ', 'ﺫ', 'ﺬ', 'ﺫ' }, { 'د', 'ﺪ', 'ﺩ', 'ﺪ', 'ﺩ' },
+            dualJoiningLetters = new char[] { 'ج', 'ح', 'خ', 'ه', 'ع', 'غ', 'ف', 'ق', 'ث', 'ص', 'ض', 'ط', 'ك', 'م', 'ن', 'ت', 'ل', 'ب', 'ي', 'س', 'ش', 'ظ', 'ئ' };
+            rightJoiningLetters = new char[] { 'ا', 'أ', 'إ', 'آ', 'د', 'ذ', 'ر', 'ز', 'و', 'ؤ', 'ة', 'ى', 'ژ' };
+            letterForms = new char[,] { { 'ذ', 'ﺬ', 'ﺫ', 'ﺬ', 'ﺫ' }, { 'د', 'ﺪ', 'ﺩ', 'ﺪ', 'ﺩ' },
                 { 'ج', 'ﺞ', 'ﺟ', 'ﺠ', 'ﺝ' }, { 'ح', 'ﺢ', 'ﺣ', 'ﺤ', 'ﺡ' }, { 'خ', 'ﺦ', 'ﺧ', 'ﺨ', 'ﺥ' }, { 'ه', 'ﻪ', 'ﻫ', 'ﻬ', 'ﻩ' },
                 { 'ع', 'ﻊ', 'ﻋ', 'ﻌ', 'ﻉ' }, { 'غ', 'ﻎ', 'ﻏ', 'ﻐ', 'ﻍ' }, { 'ف', 'ﻒ', 'ﻓ', 'ﻔ', 'ﻑ' }, { 'ق', 'ﻖ', 'ﻗ', 'ﻘ', 'ﻕ' }, 
                 { 'ث', 'ﺚ', 'ﺛ', 'ﺜ', 'ﺙ' }, { 'ص', 'ﺺ', 'ﺻ', 'ﺼ', 'ﺹ' }, { 'ض', 'ﺾ', 'ﺿ', 'ﻀ', 'ﺽ' }, { 'ط', 'ﻂ', 'ﻃ', 'ﻄ', 'ﻁ' }, 
@@ -32,10 +32,10 @@ namespace Arabic.Controls
                 { 'آ', 'ﺂ', 'ﺁ', 'ﺂ', 'ﺁ' }, { 'إ', 'ﺈ', 'ﺇ', 'ﺈ', 'ﺇ' } };
         }
         
-        void ArabiChar(ref string s)
+        void ReverseKeepingDigits(ref string s)
         {
-            string neww = "";
-            string t;
+            string result = "";
+            string digits;
             char[] temp = s.ToCharArray();
             Array.Reverse(temp, 0, temp.Length);
             s = new string(temp);
@@ -43,24 +43,24 @@ namespace Arabic.Controls
             {
                 if (s[i] >= '0' && s[i] <= '9')
                 {
-                    t = "";
+                    digits = "";
                     while (i < s.Length && s[i] >= '0' && s[i] <= '9')
                     {
-                        t += s[i];
+                        digits += s[i];
                         i++;
                     }
-                    temp = t.ToCharArray();
+                    temp = digits.ToCharArray();
                     Array.Reverse(temp, 0, temp.Length);
-                    t = new string(temp);
-                    neww += t;
+                    digits = new string(temp);
+                    result += digits;
                 }
                 else
                 {
-                    neww += s[i];
+                    result += s[i];
                     i++;
                 }
             }
-            s = neww;
+            s = result;
         }
         
         public string DisplayArabic(string s)
@@ -70,18 +70,18 @@ namespace Arabic.Controls
             str = s;
 
             Pstr = str;
-            bool b1;
-            bool b2;
+            bool joinsPrevious;
+            bool joinsNext;
 
             for (int j = 0; j < str.Length; j++)
             {
-                char ch = str.ToCharArray()[j];
+                char ch = str[j];
                 if ((ch >= 0x0621 && ch <= 0x064a) || (ch >= 0x067e && ch <= 0x06d3))
                 {
                     int i = 0;
                     for (; i < N_DISTINCT_CHARACTERS; i++)
                     {
-                        if (a[i, 0] == str.ToCharArray()[j])
+                        if (letterForms[i, 0] == str[j])
                         {
                             break;
                         }
@@ -89,62 +89,62 @@ namespace Arabic.Controls
                     if (i == N_DISTINCT_CHARACTERS)
                         continue;
                     if (j == str.Length - 1)
-                        b2 = false;
+                        joinsNext = false;
                     else
-                        b2 = isFromTheSet1(str.ToCharArray()[j + 1]) || isFromTheSet2(str.ToCharArray()[j + 1]);
+                        joinsNext = isDualJoining(str[j + 1]) || isRightJoining(str[j + 1]);
                     if (j == 0)
-                        b1 = false;
+                        joinsPrevious = false;
                     else
-                        b1 = isFromTheSet1(str.ToCharArray()[j - 1]);
+                        joinsPrevious = isDualJoining(str[j - 1]);
 
                     //Middle Mode
-                    if (b1 == true && b2 == true)
+                    if (joinsPrevious == true && joinsNext == true)
                     {
                         Pstr = Pstr.Remove(j, 1);
-                        Pstr = Pstr.Insert(j, a[i, 3].ToString());
+                        Pstr = Pstr.Insert(j, letterForms[i, 3].ToString());
                     }
                     
                     //End Mode
-                    if (b1 == true && b2 == false)
+                    if (joinsPrevious == true && joinsNext == false)
                     {
                         Pstr = Pstr.Remove(j, 1);
-                        Pstr = Pstr.Insert(j, a[i, 1].ToString());
+                        Pstr = Pstr.Insert(j, letterForms[i, 1].ToString());
                     }
                     
                     //Begining Mode
-                    if (b1 == false && b2 == true)
+                    if (joinsPrevious == false && joinsNext == true)
                     {
                         Pstr = Pstr.Remove(j, 1);
-                        Pstr = Pstr.Insert(j, a[i, 2].ToString());
+                        Pstr = Pstr.Insert(j, letterForms[i, 2].ToString());
                     }
                     
                     //Alone Mode
-                    if (b1 == false && b2 == false)
+                    if (joinsPrevious == false && joinsNext == false)
                     {
                         Pstr = Pstr.Remove(j, 1);
-                        Pstr = Pstr.Insert(j, a[i, 4].ToString());
+                        Pstr = Pstr.Insert(j, letterForms[i, 4].ToString());
                     }
                 }
             }
-            ArabiChar(ref Pstr);
+            ReverseKeepingDigits(ref Pstr);
             return Pstr;
         }
         
-        bool isFromTheSet1(char ch)
+        bool isDualJoining(char ch)
         {
-            for (int i = 0; i < theSet1.Length; i++)
+            for (int i = 0; i < dualJoiningLetters.Length; i++)
             {
-                if (ch == theSet1[i])
+                if (ch == dualJoiningLetters[i])
                     return true;
             }
             return false;
         }
         
-        bool isFromTheSet2(char ch)
+        bool isRightJoining(char ch)
         {
-            for (int i = 0; i < theSet2.Length; i++)
+            for (int i = 0; i < rightJoiningLetters.Length; i++)
             {
-                if (ch == theSet2[i])
+                if (ch == rightJoiningLetters[i])
                     return true;
             }
             return false;
