@@ -16,7 +16,7 @@ namespace Arabic.Controls
         private double width;
         private double height;
         private string imageName;
-        private ForegroundColors foregroundColorString;
+        private ForegroundColors foregroundColor;
 
         private double _imageOffset;
         private double _textOffset;
@@ -84,7 +84,7 @@ namespace Arabic.Controls
                 
                 if (HasImage)
                 {
-                    var imageFileName = string.Format("Arabic.Controls.Images.{0}_{1}.png", imageName, foregroundColorString.ToString().ToLowerInvariant());
+                    var imageFileName = string.Format("Arabic.Controls.Images.{0}_{1}.png", imageName, foregroundColor.ToString().ToLowerInvariant());
                     
                     imgSource = new System.Windows.Media.Imaging.BitmapImage();
                     var assembly = this.GetType().Assembly;
@@ -130,8 +130,8 @@ namespace Arabic.Controls
             // The image colour matches the theme's foreground: white art on a dark theme, black on
             // a light one.
             if (ApplicationGlobals.IsDarkTheme)
-                foregroundColorString = ForegroundColors.White;
-            else foregroundColorString = ForegroundColors.Black;
+                foregroundColor = ForegroundColors.White;
+            else foregroundColor = ForegroundColors.Black;
         }
 
         #endregion
@@ -167,14 +167,14 @@ namespace Arabic.Controls
              
             // The new colour is stored before ImageSource is touched, because the notification
             // makes the getter build its file name from it.
-            switch (foregroundColorString) 
+            switch (foregroundColor) 
             { 
                 case ForegroundColors.Black: 
-                    foregroundColorString = ForegroundColors.White; 
+                    foregroundColor = ForegroundColors.White; 
                     ImageSource = null; 
                     return; 
                 case ForegroundColors.White: 
-                    foregroundColorString = ForegroundColors.Black; 
+                    foregroundColor = ForegroundColors.Black; 
                     ImageSource = null; 
                     return; 
             } 

@@ -22,7 +22,7 @@ public class LightThemeTests
         Assert.Equal(Color.FromArgb(255, 223, 223, 223), ((SolidColorBrush)keyboard.Background).Color);
         Assert.Same(Application.Current.Resources["PhoneBackgroundBrush"], Key.BtnBrush);
 
-        FieldInfo colour = typeof(KeyboardKey).GetField("foregroundColorString", BindingFlags.NonPublic | BindingFlags.Instance);
+        FieldInfo colour = typeof(KeyboardKey).GetField("foregroundColor", BindingFlags.NonPublic | BindingFlags.Instance);
         KeyboardKey[] withImages = SIP.Instance.Layouts.Values.SelectMany(l => l.KeyRows).SelectMany(r => r.Keys).Where(k => k.HasImage).ToArray();
         Assert.NotEmpty(withImages);
         Assert.All(withImages, key => Assert.Equal(ForegroundColors.Black, colour.GetValue(key)));
