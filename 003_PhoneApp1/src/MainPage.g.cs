@@ -28,12 +28,12 @@ namespace PhoneApp1 {
             Scroll(keyboard.Height);
         }
 
-        void textBlock1(object sender, EventArgs e)
+        void textBlock_GotFocus(object sender, EventArgs e)
         {
             textBlock.FocusText();
             rTLTextBox1.Defocus();            
         }
-        void textBlock2(object sender, EventArgs e)
+        void rTLTextBox1_GotFocus(object sender, EventArgs e)
         {
             rTLTextBox1.FocusText();
             textBlock.Defocus();
@@ -48,20 +48,20 @@ namespace PhoneApp1 {
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             // Loaded comes again each time the page is shown; the page is set up only the first time.
-            if (crAr != null)
+            if (arabicShape != null)
                 return;
             keyboard.InitializeKeyboard();
             keyboard.KeyboardHide += new EventHandler(keyboard_KeyboardHide);
             keyboard.KeyboardShow += new EventHandler(keyboard_KeyboardShow);
-            textBlock.GotFocus += new RoutedEventHandler(textBlock1);
-            rTLTextBox1.GotFocus += new RoutedEventHandler(textBlock2);
+            textBlock.GotFocus += new RoutedEventHandler(textBlock_GotFocus);
+            rTLTextBox1.GotFocus += new RoutedEventHandler(rTLTextBox1_GotFocus);
             textBlock.SetKeyboard(keyboard);
             rTLTextBox1.SetKeyboard(keyboard);
             UpdateTextLayout();
-            crAr = new Arabic.Controls.ArabicShape();
+            arabicShape = new Arabic.Controls.ArabicShape();
             listBox1.Items.Add("إختبار عربي");
-            listBox1.Items.Add(crAr.DisplayArabic("إختبار عربي"));
-            btnClose.Content= crAr.DisplayArabic("دخول");
+            listBox1.Items.Add(arabicShape.DisplayArabic("إختبار عربي"));
+            btnClose.Content= arabicShape.DisplayArabic("دخول");
         }
 
         private void PhoneApplicationPage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -95,7 +95,7 @@ namespace PhoneApp1 {
         }
 
 
-        Arabic.Controls.ArabicShape crAr;
+        Arabic.Controls.ArabicShape arabicShape;
 
         internal System.Windows.Controls.Grid grid1;
         
