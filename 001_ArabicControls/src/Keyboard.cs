@@ -33,7 +33,7 @@ namespace Arabic.Controls
             SIP.Instance.Hide();
             KeyboardHide(this, null);
 
-            SlideKeyFrame.Value = (Double)Height;
+            SlideKeyFrame.Value = Height;
             KeyboardSlide.Begin();
         }
 
@@ -249,7 +249,7 @@ namespace Arabic.Controls
         /// Timer callback for backspace repeat. Its state is the list {sender Key, KbdEventArgs}
         /// captured when the timer was created.
         /// </summary>
-        private void BackSpaceIsOn(object stateInfo)
+        private void RepeatBackspace(object stateInfo)
         {
             ResetBackspaceTimer();
 
@@ -313,7 +313,7 @@ namespace Arabic.Controls
                     isBackspaceOn = true;
                     backspaceInvokeCount = 0;
 
-                    backspaceTimer = new Timer(new TimerCallback(BackSpaceIsOn), new List<Object> { sender, e }, 200, 200);
+                    backspaceTimer = new Timer(new TimerCallback(RepeatBackspace), new List<Object> { sender, e }, 200, 200);
                     if (KeyUp != null)
                         KeyUp(sender, e);
                 }
