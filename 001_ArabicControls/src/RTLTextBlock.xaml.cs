@@ -128,8 +128,7 @@ namespace Arabic.Controls
         {
             get
             {
-                TextWrapping tw = (TextWrapping)base.GetValue(TextWrappingProperty);
-                return tw;
+                return (TextWrapping)base.GetValue(TextWrappingProperty);
             }
             set
             {

@@ -286,11 +286,11 @@ namespace Arabic.Controls
         {
             // The argument arrives boxed from Thread.Start, so anything other than a bool throws
             // InvalidCastException here.
-            bool orientationChanged2 = (bool)orientationChanged;
-            this.ActiveLayout.Update(orientationChanged2);
+            bool hasOrientationChanged = (bool)orientationChanged;
+            this.ActiveLayout.Update(hasOrientationChanged);
             // Width and Height follow the layout only after a rotation; a plain layout switch
             // (false) leaves them unchanged.
-            if (orientationChanged2)
+            if (hasOrientationChanged)
             {
                 this.Width = this.ActiveLayout.Width;
                 this.Height = this.ActiveLayout.Height;
@@ -426,8 +426,7 @@ namespace Arabic.Controls
                 // LayoutId throws ArgumentException, and a repeated Id makes the dictionary Add
                 // throw.
                 LayoutId id = (LayoutId)Enum.Parse(typeof(LayoutId), node.Attribute("Id").Value, true);
-                IList<KeyRow> keyRows;
-                keyRows = this.GetRows(node);
+                IList<KeyRow> keyRows = this.GetRows(node);
                 this.Layouts.Add(id, new KeyboardLayout(id, keyRows));
             }
 
