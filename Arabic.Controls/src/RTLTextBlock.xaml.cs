@@ -154,6 +154,15 @@ namespace Arabic.Controls
         }
 
         /// <summary>
+        /// A right-to-left line is reversed so that it reads right to left; a left-to-right line is
+        /// kept as it is.
+        /// </summary>
+        private string LineForDisplay(string line)
+        {
+            return this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(line) : line;
+        }
+
+        /// <summary>
         /// Lines beyond the first are blanked by ClearTextBlocks but stay in the panel.
         /// </summary>
         private void NoWrapText()
@@ -164,7 +173,7 @@ namespace Arabic.Controls
 
             AddTextBlock();
             
-            string reversedText = this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(text) : text;
+            string reversedText = LineForDisplay(text);
             
             CurrentTextBlock.Text = reversedText;
         }
@@ -194,7 +203,7 @@ namespace Arabic.Controls
                 }
                 builder.Append(nextWord);
                 
-                CurrentTextBlock.Text = this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(builder.ToString()) : builder.ToString();
+                CurrentTextBlock.Text = LineForDisplay(builder.ToString());
                 // ActualWidth is read right after Text is set, so the measured width of the
                 // candidate line decides the break.
                 if (CurrentTextBlock.ActualWidth > MaxLineWidth)
@@ -221,7 +230,7 @@ namespace Arabic.Controls
                     // A new line is started here anyway, and a dropped word with a carriage return
                     // carries it again when it is read next.
                     hasNewLineTrailer = false;
-                    string reversedText = this.FlowDirection == Arabic.Utils.FlowDirection.RightToLeft ? StringHelper.ReverseString(builder.ToString()) : builder.ToString();
+                    string reversedText = LineForDisplay(builder.ToString());
                     
                     CurrentTextBlock.Text = reversedText;
 
